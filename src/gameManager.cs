@@ -143,6 +143,8 @@ public class gameManager : MonoBehaviour
 
             DontDestroyOnLoad(gameObject);
             persistentData = this;
+            SceneManagerCurrent = Instantiate(SceneManagerPrefab);
+            SoundManagerCurrent = Instantiate(SoundManagerPrefab);
 
         }
         else if (persistentData != null)
