@@ -70,6 +70,7 @@ public class controllerTools : MonoBehaviour {
 	void nextTool(GameObject[] tools)
 	{
 		int active = getActive (tools);
+		tools [active].SetActive (false);
 
 		// max is the index of the last tool with a count above zero, so cycling wraps from there
 		// back to 0.
@@ -80,15 +81,12 @@ public class controllerTools : MonoBehaviour {
 			tools [active + 1].SetActive (true);
 			currentToolIndex = active + 1;
 		}
-
-		// The old tool is hidden after the new one is shown; if they are the same, that tool ends
-		// up hidden.
-		tools [active].SetActive (false);
 	}
 
 	void previousTool(GameObject[] tools)
 	{
 		int active = getActive (tools);
+		tools [active].SetActive (false);
 
 		if (active == 0) {
 			tools [max].SetActive (true);
@@ -97,8 +95,6 @@ public class controllerTools : MonoBehaviour {
 			tools [active - 1].SetActive (true);
 			currentToolIndex = active - 1;
 		}
-
-		tools [active].SetActive (false);
 	}
 
 	int getActive(GameObject[] tools)
