@@ -309,7 +309,7 @@ public void pointerDown(GameObject tool)
 
     /// <summary>
     /// Per-level starting stock keyed by level name; any unlisted level keeps all zeros. It also
-    /// resets darkLevel to false.
+    /// resets darkLevel to false, and sets it in the dark levels, those that hand out candles.
     /// </summary>
     private void setTools()
     {
@@ -389,6 +389,7 @@ public void pointerDown(GameObject tool)
             case "3-2":
                 numTools[0] = 2;
                 numTools[3] = 2;
+                sceneManager.darkLevel = true;
                 break;
             case "3-3":
                 numTools[0] = 4;
@@ -400,6 +401,7 @@ public void pointerDown(GameObject tool)
             case "3-5":
                 numTools[0] = 5;
                 numTools[3] = 3;
+                sceneManager.darkLevel = true;
                 break;
             case "3-6":
                 numTools[0] = 1;
@@ -411,6 +413,7 @@ public void pointerDown(GameObject tool)
                 numTools[2] = 1;
                 numTools[3] = 3;
                 numTools[4] = 1;
+                sceneManager.darkLevel = true;
                 break;
             case "3-8":
                 numTools[0] = 20;
