@@ -57,6 +57,115 @@ public static class Scenes
         return manager;
     }
 
+    static GameObject Ui(GameObject parent, string name, params Type[] components)
+    {
+        Type[] all = new Type[components.Length + 2];
+        all[0] = typeof(RectTransform);
+        all[1] = typeof(Image);
+        components.CopyTo(all, 2);
+        return Child(parent, name, all);
+    }
+
+    /// <summary>The Splash scene: the managers and the splash with its logo and loading bar.</summary>
+    public static splash Splash()
+    {
+        Managers();
+        GameObject canvas = new GameObject("Splash", typeof(RectTransform), typeof(Canvas), typeof(splash));
+        splash splash = canvas.GetComponent<splash>();
+        splash.background = Ui(canvas, "Background").GetComponent<Image>();
+        splash.logo = Ui(canvas, "Logo").GetComponent<Image>();
+        splash.logo.color = new Color(1, 1, 1, 0);
+        splash.loadingBar = Child(canvas, "LoadingBar", typeof(RectTransform));
+        splash.loadingProgress = Child<Slider>(splash.loadingBar, "Slider", typeof(RectTransform));
+        splash.bar = Ui(splash.loadingProgress.gameObject, "Bar").GetComponent<Image>();
+        splash.handle = Ui(splash.loadingProgress.gameObject, "Handle").GetComponent<Image>();
+        return splash;
+    }
+
+    /// <summary>The Title scene: its play button, preselected for a gamepad. No script drives it.</summary>
+    public static Button Title()
+    {
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+        GameObject canvas = new GameObject("Title", typeof(RectTransform), typeof(Canvas), typeof(mapInput));
+        Button play = Ui(canvas, "Play", typeof(Button)).GetComponent<Button>();
+        play.tag = "First";
+        return play;
+    }
+
+    /// <summary>
+    /// The Map scene: the scrolling map with the 30 level buttons (children: Selectable, Complete,
+    /// 100%, a holder with the lock, Unlock; 1-1 has no lock), the level panel, the lock and free
+    /// panels, the totals and the selector box that follows a gamepad.
+    /// </summary>
+    public static worldMap Map()
+    {
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+        new GameObject("Selector", typeof(selectorTools)).tag = "Selector";
+        GameObject root = new GameObject("Map", typeof(RectTransform), typeof(Canvas), typeof(ScrollRect), typeof(worldMap), typeof(mapInput));
+        worldMap map = root.GetComponent<worldMap>();
+        map.mapRect = root.GetComponent<ScrollRect>();
+        map.mapRect.content = Child<RectTransform>(root, "Content");
+        map.mapRect.content.pivot = Vector2.zero;
+        map.mapRect.content.sizeDelta = new Vector2(4000, 1080);
+        map.levels = new GameObject[30];
+        for (int i = 0; i < 30; i++)
+        {
+            string name = i < 24 ? (i / 8 + 1) + "-" + (i % 8 + 1) : "B-" + (i - 23);
+            GameObject level = map.levels[i] = Ui(map.mapRect.content.gameObject, name, typeof(Button), typeof(Animator));
+            level.transform.localPosition = new Vector3(150 + i * 120, 300 + i % 3 * 200, 0);
+            Ui(level, "Selectable");
+            Ui(level, "Complete").SetActive(false);
+            Ui(level, "100%").SetActive(false);
+            if (i == 0)
+            {
+                level.tag = "First";
+                continue;
+            }
+            Ui(Child(level, "Holder", typeof(RectTransform)), "Lock", typeof(Animator));
+            Ui(level, "Unlock");
+        }
+        GameObject bounds = Child(root, "MapBounds", typeof(BoxCollider2D));
+        map.mapBounds = bounds.GetComponent<BoxCollider2D>();
+        map.mapBounds.size = new Vector2(Screen.width, Screen.height);
+        map.mapBounds.offset = new Vector2(Screen.width / 2, Screen.height / 2);
+
+        GameObject info = map.levelInfo = Ui(root, "LevelInfo", typeof(BoxCollider2D));
+        map.panelBounds = info.GetComponent<BoxCollider2D>();
+        map.panelBounds.size = new Vector2(400, 300);
+        map.levelName = Child<Text>(info, "Name", typeof(RectTransform));
+        map.playButton = Ui(info, "Play", typeof(Button));
+        map.bonusButton = Ui(info, "PlayBonus", typeof(Button));
+        map.normalPanel = Child(info, "Normal", typeof(RectTransform));
+        map.star = Ui(map.normalPanel, "Star");
+        map.starText = Child<Text>(map.normalPanel, "Stars", typeof(RectTransform));
+        map.frags = Ui(map.normalPanel, "Piece");
+        map.fragText = Child<Text>(map.normalPanel, "Pieces", typeof(RectTransform));
+        map.gem = Ui(map.normalPanel, "Orb");
+        map.bonusPanel = Child(info, "Bonus", typeof(RectTransform));
+        map.starBonus = Ui(map.bonusPanel, "Star");
+        map.starTextBonus = Child<Text>(map.bonusPanel, "Stars", typeof(RectTransform));
+        map.fragsBonus = Ui(map.bonusPanel, "Piece");
+        map.fragTextBonus = Child<Text>(map.bonusPanel, "Pieces", typeof(RectTransform));
+        map.gemBonus = Ui(map.bonusPanel, "Orb");
+        info.SetActive(false);
+
+        map.freePanel = Ui(root, "FreePanel");
+        map.freePanel.SetActive(false);
+        map.lockPanel = Ui(root, "LockPanel");
+        map.lockText = Child<Text>(map.lockPanel, "Text", typeof(RectTransform));
+        map.lockLevelName = Child<Text>(map.lockPanel, "Name", typeof(RectTransform));
+        map.lockPanel.SetActive(false);
+        map.bonusMask = Ui(root, "BonusMask");
+        map.numMapFrags = Child<Text>(root, "Pieces", typeof(RectTransform));
+        map.numGems = Child<Text>(root, "Orbs", typeof(RectTransform));
+        map.defMaterial = new Material("default");
+        map.overMaterial = new Material("not collected");
+        map.bonusMaterial = new Material("bonus not collected");
+        map.mapFade = new AudioClip("map fade");
+        map.unlockClip = new AudioClip("unlock");
+        return map;
+    }
+
     static GameObject Box(string name, string tag, float x, float y, float width, float height, bool trigger = false)
     {
         GameObject box = new GameObject(name, typeof(BoxCollider2D));
