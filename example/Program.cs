@@ -32,7 +32,6 @@ public static class Program
         Console.WriteLine("progress: completed levels " + string.Join(" ", Enumerable.Range(0, 30).Where(i => gameManager.completedLevels[i])) + "; stars: " + gameManager.collectedStars.Sum());
         Host.RunUntil(() => SceneManager.GetActiveScene().name == "Title", 20);
         sceneManager.changeScene("Map");
-        Host.RunUntil(() => map != null, 1);
         Host.Run(1);
         Input.mousePosition = map.levels[0].transform.position;
         map.selectLevel(map.levels[0]);

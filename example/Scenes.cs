@@ -67,9 +67,9 @@ public static class Scenes
     }
 
     /// <summary>The Splash scene: the managers and the splash with its logo and loading bar.</summary>
-    public static splash Splash()
+    public static gameManager Splash()
     {
-        Managers();
+        gameManager manager = Managers();
         GameObject canvas = new GameObject("Splash", typeof(RectTransform), typeof(Canvas), typeof(splash));
         splash splash = canvas.GetComponent<splash>();
         splash.background = Ui(canvas, "Background").GetComponent<Image>();
@@ -79,7 +79,7 @@ public static class Scenes
         splash.loadingProgress = Child<Slider>(splash.loadingBar, "Slider", typeof(RectTransform));
         splash.bar = Ui(splash.loadingProgress.gameObject, "Bar").GetComponent<Image>();
         splash.handle = Ui(splash.loadingProgress.gameObject, "Handle").GetComponent<Image>();
-        return splash;
+        return manager;
     }
 
     /// <summary>The Title scene: its play button, preselected for a gamepad. No script drives it.</summary>

@@ -162,6 +162,7 @@ public class gameManager : MonoBehaviour
         {
             mobile = false;
         }
+        checkForController();
         // Arrays are allocated before Load so that getData has somewhere to copy the loaded
         // values; Load runs last so a save file overrides these defaults.
         collectedFrags = new int[saveLength];
@@ -186,6 +187,7 @@ public class gameManager : MonoBehaviour
 
     void checkForController()
     {
+        controller = Input.GetJoystickNames().Length > 0;
     }
 
     void OnApplicationQuit() 
