@@ -194,7 +194,7 @@ public class DragonBossAi: MonoBehaviour {
 			if (direction < 0) {
 				balls [i] = (GameObject)Instantiate (fire, fireOriginLeft.position, Quaternion.Euler(180.0f, 0.0f, angle - (i * 10)), fireParent);
 			} else {
-				balls [i] = (GameObject)Instantiate (fire, fireOriginLeft.position, Quaternion.Euler(180.0f, 0.0f, -angle + (i * 10)), fireParent);
+				balls [i] = (GameObject)Instantiate (fire, fireOriginRight.position, Quaternion.Euler(180.0f, 0.0f, -angle + (i * 10)), fireParent);
 			}
 
 			balls [i].transform.localScale = new Vector3 (fire.transform.localScale.x * direction, fire.transform.localScale.y, 1.0f);
