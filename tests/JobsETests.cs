@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using UnityEngine;
@@ -48,6 +49,11 @@ public class JobsETests : GameTest
     }
 
     static bool Ach(string name) { SteamUserStats.GetAchievement(name, out bool a); return a; }
+
+    static bool Stored(string name)
+    {
+        return ((System.Collections.Generic.HashSet<string>)typeof(SteamUserStats).GetField("stored", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Contains(name);
+    }
 
     static T Boss<T>(float x, float y) where T : Component
     {
@@ -171,12 +177,21 @@ public class JobsETests : GameTest
         Assert.True(gameManager.collectedGems[7] && GameObject.Find("LevelComplete(Clone)") != null);
     }
 
+    static float Speed(Component b)
+    {
+        Host.Run(1.4f);
+        Vector3 x = b.transform.position;
+        Host.Step();
+        return (b.transform.position - x).magnitude;
+    }
+
     [Fact]
     public void E2_BirdFightsToItsDeath()
     {
         birdBossAi b = Play("2-8", Bird);
         Close(intro.birdCloseText);
         Host.Run(0.5f);
+        Assert.Equal(20 / 60f, Speed(b), 2);
         foreach (int h in new[] { 2, 1, 0 })
         {
             Assert.True(Host.RunUntil(() => b.headCollider.enabled && !bossBirdWeakness.hitTimeOut, 12));
@@ -184,6 +199,7 @@ public class JobsETests : GameTest
             Host.Step();
             Assert.Equal(h, birdBossAi.health);
             Assert.Equal(h > 0, b.GetComponent<Animator>().GetBool("Mad") && !b.headCollider.enabled);
+            if (h == 2) Assert.Equal(40 / 60f, Speed(b), 2);
         }
         Assert.True(Host.RunUntil(() => GameObject.Find("Gem(Clone)") != null, 10));
         Assert.True(b == null && Ach("ACH_DEFEAT_SECOND_BOSS") && Ach("ACH_DEFEAT_SECOND_BOSS_XOBJECTS") && Ach("ACH_DEFEAT_SECOND_BOSS_NO_UMBRELLA"));
@@ -229,5 +245,96 @@ public class JobsETests : GameTest
         Boot();
         Host.Step();
         foreach (string a in launch) Assert.Equal(n == 30 || !(a.Contains("ALL") || a.Contains("STARS") || a.Contains("15_C")), Ach(a));
+    }
+
+    [Fact]
+    public void E4_AchievementsAreSentOnceTheListIsLoadedStoredAndNotSentAgainOnceComplete()
+    {
+        SteamUserStats.SetAchievement("ACH_TOUCH_FLAG");
+        Boot();
+        AchievementManager.SetAchievement(AchievementManager.ACH.ACH_FIND_SECRET_AREA);
+        Host.Step();
+        AchievementManager.SetAchievement(AchievementManager.ACH.ACH_TOUCH_FLAG);
+        Host.Step();
+        Assert.False(Ach("ACH_FIND_SECRET_AREA") || Stored("ACH_TOUCH_FLAG"));
+        AchievementManager.SetAchievement(AchievementManager.ACH.ACH_FIND_SECRET_AREA);
+        Assert.True(Ach("ACH_FIND_SECRET_AREA") && !Stored("ACH_FIND_SECRET_AREA"));
+        Host.Step();
+        Assert.True(Stored("ACH_FIND_SECRET_AREA"));
+    }
+
+    [Fact]
+    public void CrabWeakPointTakesOneStonePer6sAndItsPartsBreakToolsAndLimbsKill()
+    {
+        crabBossAi k = Play("1-8", Crab);
+        Close(intro.crabCloseText);
+        Component w = k.crabWeakness, body = k.transform.Find("Body"), limb = k.transform.Find("Limb");
+        foreach ((string t, Component at, float wait, int h) in new[] { ("Platform", w, 0f, 3), ("Stone", w, 0f, 2), ("Stone", w, 5.8f, 2), ("Stone", w, 0.3f, 1), ("Stone", body, 0f, 1), ("Platform", limb, 0f, 1) })
+        {
+            Host.Run(wait);
+            GameObject g = Drop(t, at);
+            Host.Step();
+            Assert.True(g == null && GameObject.Find("rubble(Clone)") != null);
+            Assert.Equal(h, crabBossAi.health);
+        }
+        gameManager.playerInstance.transform.position = limb.transform.position;
+        Host.Step();
+        Assert.True(gameManager.playerInstance.anim.GetBool("Die"));
+    }
+
+    [Fact]
+    public void BirdHeadTakesOnePlatformPer8sAndItsBodyKillsOnlyAVulnerablePlayer()
+    {
+        birdBossAi b = Play("2-8", Bird);
+        Close(intro.birdCloseText);
+        Host.Run(0.5f);
+        Drop("Platform", b.headCollider);
+        Drop("Platform", b.headCollider);
+        Host.Step();
+        Assert.Equal(2, birdBossAi.health);
+        Assert.False(Host.RunUntil(() => !bossBirdWeakness.hitTimeOut, 7.9f));
+        Assert.True(Host.RunUntil(() => !bossBirdWeakness.hitTimeOut, 0.2f));
+        playerControl p = gameManager.playerInstance;
+        foreach (bool safe in new[] { true, false })
+        {
+            Host.Run(0.5f);
+            p.playerInvincible = safe;
+            p.transform.position = b.transform.Find("Body").position;
+            Host.Step();
+            Assert.Equal(!safe, p.anim.GetBool("Die"));
+        }
+    }
+
+    [Fact]
+    public void DragonArenaRules()
+    {
+        DragonBossAi d = Play("3-8", Dragon);
+        spikeBall ball = Ball(d.transform.Find("Body"));
+        GameObject f = Fire();
+        f.transform.position = new Vector3(-20, 20, 0);
+        f.GetComponent<Rigidbody2D>().velocity = Vector2.left * 5;
+        Box("Stone", -22, 20);
+        spawnSpikeBalls s = new GameObject("Spawner", typeof(spawnSpikeBalls)).GetComponent<spawnSpikeBalls>();
+        GameObject sb = new GameObject("SpikeBall");
+        Child(sb, "Chain", typeof(Rigidbody2D), typeof(DistanceJoint2D));
+        Child<spikeBall>(sb, "Ball", typeof(Rigidbody2D), typeof(CircleCollider2D)).Parent = sb;
+        s.SpikeBall = Host.Prefab(sb);
+        s.ceiling1 = s.ceiling2 = s.ceiling3 = Mark(0).transform;
+        s.hinge1 = s.hinge2 = s.hinge3 = new GameObject("Hinge", typeof(Rigidbody2D), typeof(FixedJoint2D)).GetComponent<Rigidbody2D>();
+        Host.Step();
+        Assert.True(ball.hit && !d.anim.GetBool("Hit"));
+        GameObject[] o = { s.ballObject1, s.ballObject2, s.ballObject3 };
+        Assert.Equal(s.hinge1, o[0].transform.GetChild(0).GetComponent<DistanceJoint2D>().connectedBody);
+        foreach (GameObject g in o)
+        {
+            Assert.True(s.ballObject1 == null || s.ballObject1 == o[0]);
+            g.GetComponentInChildren<spikeBall>().GetComponent<Rigidbody2D>().velocity = Vector2.down * 9000;
+            Host.Run(0.1f);
+            Assert.True(g == null);
+        }
+        Assert.True(s.ballObject1 != null && s.ballObject1 != o[0]);
+        Assert.True(f.GetComponent<Rigidbody2D>().velocity == Vector2.zero);
+        Assert.False(Host.RunUntil(() => f == null, 1.3f));
+        Assert.True(Host.RunUntil(() => f == null, 1));
     }
 }
