@@ -22,11 +22,11 @@ public class JobsETests : GameTest
         return g;
     }
 
-    static GameObject Drop(string tag, Component at, params Type[] t)
+    // A tool falling onto a part, as gravity would bring it.
+    static GameObject Drop(string tag, Component at)
     {
         GameObject g = Box(tag, at.transform.position.x, at.transform.position.y);
-        foreach (Type c in t.Prepend(typeof(Rigidbody2D))) g.AddComponent(c);
-        g.GetComponent<Rigidbody2D>().velocity = Vector2.down;
+        g.AddComponent<Rigidbody2D>().velocity = Vector2.down;
         return g;
     }
 
@@ -306,7 +306,7 @@ public class JobsETests : GameTest
     }
 
     [Fact]
-    public void DragonArenaRules()
+    public void DragonIsHurtOnlyOutOfBreathSpikeBallsRespawnOnceAllFellAndFireStopsAtStones()
     {
         DragonBossAi d = Play("3-8", Dragon);
         spikeBall ball = Ball(d.transform.Find("Body"));
