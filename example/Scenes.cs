@@ -35,7 +35,8 @@ public static class Scenes
         scene.hideScene.color = new Color(0, 0, 0, 0);
         scene.storyBoardObject = Child(scenes, "StoryBoards");
         scene.storyBoardObject.SetActive(false);
-        scene.selector = Child(scenes, "Selector", typeof(RectTransform));
+        scene.selector = Child(scenes, "Selector", typeof(RectTransform), typeof(selectorTools));
+        scene.selector.tag = "Selector";
         Child<Image>(scene.selector, "Box", typeof(RectTransform));
 
         GameObject sounds = new GameObject("SoundManager", typeof(soundManager));
@@ -100,7 +101,6 @@ public static class Scenes
     public static worldMap Map()
     {
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
-        new GameObject("Selector", typeof(selectorTools)).tag = "Selector";
         GameObject root = new GameObject("Map", typeof(RectTransform), typeof(Canvas), typeof(ScrollRect), typeof(worldMap), typeof(mapInput));
         worldMap map = root.GetComponent<worldMap>();
         map.mapRect = root.GetComponent<ScrollRect>();

@@ -113,14 +113,11 @@ public class sceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows or hides the selector's children; the selector itself stays active.
+    /// Shows or hides the selector's children through its selectorTools; the selector itself stays
+    /// active.
     /// </summary>
     public static void hideSelector(bool hide)
     {
-        Transform[] selectors = staticSelector.GetComponentsInChildren<Transform>(true);
-        for (int i = 1; i < selectors.Length; i++)
-        {
-            selectors[i].gameObject.SetActive(!hide);
-        }
+        staticSelector.GetComponent<selectorTools>().hideSelector(hide);
     }
 }

@@ -230,13 +230,12 @@ public class JobsATests : GameTest
         Assert.Equal(map.levels[0].transform.position, sceneManager.staticSelector.transform.position);
         Assert.Equal(new Vector2(80, 60), sceneManager.staticSelector.GetComponent<RectTransform>().sizeDelta);
 
-        selectorTools selector = null;
+        selectorTools selector = sceneManager.staticSelector.GetComponent<selectorTools>();
         touchTools tools = null;
         Host.Scenes["1-3"] = () =>
         {
             Scenes.Level();
             tools = GameObject.Find("UI").GetComponent<touchTools>();
-            selector = new GameObject("Selector", typeof(selectorTools)).GetComponent<selectorTools>();
             controllerTools pad = new GameObject("Pad", typeof(controllerTools)).GetComponent<controllerTools>();
             pad.uiTools = tools.tools;
             pad.toolPrefabs = new[] { Host.Prefab(new GameObject("platform", typeof(BoxCollider2D))) };
