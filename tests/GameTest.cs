@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -59,5 +60,38 @@ public abstract class GameTest : IDisposable
         gameManager manager = Scenes.Managers();
         Host.Step();
         return manager;
+    }
+
+    /// <summary>
+    /// Plays a level from the map (booting first if need be), laid out as Scenes.Level plus what the
+    /// test adds, and runs until the player spawned or an intro shows.
+    /// </summary>
+    protected static playerControl Play(string level, Action layout = null)
+    {
+        if (gameManager.persistentData == null) Boot();
+        Host.Scenes[level] = () => { Scenes.Level(); layout?.Invoke(); };
+        sceneManager.playLevel(level);
+        Host.Step();
+        Host.RunUntil(() => gameManager.playerInstance != null || playerSpawn.instance?.displayingIntro == true, 5);
+        return gameManager.playerInstance;
+    }
+
+    /// <summary>The intro dialogue box of a level that has one.</summary>
+    protected static levelIntro Intro()
+    {
+        levelIntro li = new GameObject("Intro", typeof(RectTransform), typeof(levelIntro)).GetComponent<levelIntro>();
+        li.intro = li.gameObject;
+        li.portrait = li.textBackground = new[] { new Sprite("face") };
+        li.currentPortrait = Scenes.Child<Image>(li.intro, "Face", typeof(RectTransform));
+        li.currentBackground = Scenes.Child<Image>(li.intro, "Back", typeof(RectTransform));
+        li.currentPortrait.color = li.currentBackground.color = new Color(1, 1, 1, 0);
+        li.textBox = Scenes.Child<Text>(li.intro, "Text", typeof(RectTransform));
+        return li;
+    }
+
+    protected static bool Achieved(object achievement)
+    {
+        Steamworks.SteamUserStats.GetAchievement(achievement.ToString(), out bool achieved);
+        return achieved;
     }
 }

@@ -7,15 +7,6 @@ using Xunit;
 
 public class JobsBTests : GameTest
 {
-    static playerControl Play(string level, Action more = null)
-    {
-        Boot();
-        Host.Scenes[level] = () => { Scenes.Level(); more?.Invoke(); };
-        sceneManager.playLevel(level);
-        Host.RunUntil(() => gameManager.playerInstance != null || playerSpawn.instance?.displayingIntro == true, 5);
-        return gameManager.playerInstance;
-    }
-
     static playerControl Pass()
     {
         Host.RunUntil(() => { levelIntro.instance.levelClose(); return gameManager.playerInstance != null; }, 20);
@@ -31,7 +22,6 @@ public class JobsBTests : GameTest
         return GameObject.Find("LevelComplete(Clone)").GetComponent<levelComplete>();
     }
 
-    static bool Got(string a) { Steamworks.SteamUserStats.GetAchievement(a, out bool got); return got; }
     static bool Played(string clip) { return soundManager.instance.effectsSource.played.Exists(c => c.name == clip); }
 
     static T Zone<T>(float x, float y, float w = 1, float h = 1) where T : Component
@@ -49,18 +39,6 @@ public class JobsBTests : GameTest
         g.transform.position = At(x, y);
         g.GetComponent<Rigidbody2D>().velocity = new Vector2(vx, vy);
         return g;
-    }
-
-    static levelIntro Intro()
-    {
-        levelIntro li = new GameObject("Intro", typeof(RectTransform), typeof(levelIntro)).GetComponent<levelIntro>();
-        li.intro = li.gameObject;
-        li.portrait = li.textBackground = new[] { new Sprite("face") };
-        li.currentPortrait = Scenes.Child<Image>(li.intro, "Face", typeof(RectTransform));
-        li.currentBackground = Scenes.Child<Image>(li.intro, "Back", typeof(RectTransform));
-        li.currentPortrait.color = li.currentBackground.color = new Color(1, 1, 1, 0);
-        li.textBox = Scenes.Child<Text>(li.intro, "Text", typeof(RectTransform));
-        return li;
     }
 
     [Fact]
@@ -181,7 +159,7 @@ public class JobsBTests : GameTest
         Assert.True(t.sword.activeSelf && t.umbrella.activeSelf && t.springBoots.activeSelf);
         toolbarItems bar = GameObject.Find("Items").GetComponent<toolbarItems>();
         Assert.Equal(new[] { true, true, false, false }, Array.ConvertAll(bar.frags, f => f.activeSelf));
-        Assert.True(bar.gemIcon.activeSelf && Got("ACH_COLLECT_5_ORBS") && !Got("ACH_COLLECT_10_ORBS"));
+        Assert.True(bar.gemIcon.activeSelf && Achieved("ACH_COLLECT_5_ORBS") && !Achieved("ACH_COLLECT_10_ORBS"));
         Assert.Equal(new[] { "Sword", "Umbrella", "SpringBoots" }, gameManager.helpList);
         Assert.Equal(1, Time.timeScale);
     }
@@ -364,7 +342,7 @@ public class JobsBTests : GameTest
         Host.Step();
         Assert.True(gameManager.playerInstance == null && !t.frags[0].activeSelf && !t.mainButton.interactable);
         Assert.True(gameManager.collectedStars[7] == 3 && gameManager.perfect[7] && gameManager.completedLevels[7] && gameManager.collectedGems[7]);
-        Assert.True(Got("ACH_OBTAIN_3_STARS_EVERY_LEVEL") && File.Exists(saveFolder + "/dd.dat"));
+        Assert.True(Achieved("ACH_OBTAIN_3_STARS_EVERY_LEVEL") && File.Exists(saveFolder + "/dd.dat"));
         Assert.True(Host.RunUntil(() => t.mainButton.interactable && t.restartButton.interactable, 3));
         Assert.True(Array.TrueForAll(t.stars, s => s.GetComponent<Image>().sprite == t.iStar) && t.gem.GetComponent<Image>().sprite == t.iGem && Played("perfect"));
         t.replay();
@@ -396,7 +374,7 @@ public class JobsBTests : GameTest
         }
         Assert.Equal(new[] { 3, 2, 2, 1 }, stars);
         Assert.Equal(new[] { true, false, false, false }, gameManager.perfect[..4]);
-        Assert.False(Got("ACH_OBTAIN_3_STARS_EVERY_LEVEL"));
+        Assert.False(Achieved("ACH_OBTAIN_3_STARS_EVERY_LEVEL"));
     }
 
     [Fact]

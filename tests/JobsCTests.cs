@@ -43,13 +43,9 @@ public class JobsCTests : GameTest
         return g;
     }
 
-    static touchTools Play(string level)
+    static touchTools Tools(string level)
     {
-        if (gameManager.persistentData == null) Boot();
-        Host.Scenes[level] = () => Scenes.Level();
-        sceneManager.playLevel(level);
-        Host.Step();
-        Host.RunUntil(() => gameManager.playerInstance != null, 5);
+        Play(level);
         return gameManager.toolsInstance;
     }
 
@@ -85,7 +81,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C1_DragPlacesAClearToolAndDiscardsARedOne()
     {
-        touchTools t = Play("1-1");
+        touchTools t = Tools("1-1");
         At(0, 0.5f);
         t.pointerDown(tool[0]);
         GameObject c = Last("Platform");
@@ -121,7 +117,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C1_SoldOutToolsLockAPanelCancelsTheDragAndStockIsPerLevel()
     {
-        touchTools t = Play("1-1");
+        touchTools t = Tools("1-1");
         Assert.Equal(new[] { 2, 2, 0, 0, 0 }, t.numTools);
         Drop(t, 1, 4, 2);
         Drop(t, 1, 6, 2);
@@ -139,7 +135,7 @@ public class JobsCTests : GameTest
         Assert.Empty(GameObject.FindGameObjectsWithTag("Platform"));
         Assert.Equal(2, t.numTools[0]);
 
-        t = Play("2-3");
+        t = Tools("2-3");
         Assert.Equal(new[] { 2, 0, 0, 0, 3 }, t.numTools);
         Assert.False(t.tools[1].activeSelf);
         Assert.Equal(1, t.positions[4].GetSiblingIndex());
@@ -148,7 +144,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C2_AKeyPicksAToolAndDragsItWhileHeld()
     {
-        touchTools t = Play("1-1");
+        touchTools t = Tools("1-1");
         t.gameObject.AddComponent<buttonInput>().tools = tool;
         Host.Step();
         At(4, 2);
@@ -166,7 +162,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C2_KeysSkipEmptyAndLockedTools()
     {
-        touchTools t = Play("1-1");
+        touchTools t = Tools("1-1");
         t.gameObject.AddComponent<buttonInput>().tools = tool;
         At(4, 2);
         void Key(KeyCode k) { Input.SetKey(k, true); Host.Step(); Input.SetKey(k, false); Host.Step(); }
@@ -193,7 +189,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C3_GamepadCyclesAndDragsTheShownTool()
     {
-        touchTools t = Play("1-1");
+        touchTools t = Tools("1-1");
         controllerTools c = Pad(t, 2);
         Press("ToolRight");
         Assert.True(c.uiTools[1].activeSelf && !c.uiTools[0].activeSelf);
@@ -215,7 +211,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C3_ASingleToolStaysShown()
     {
-        controllerTools c = Pad(Play("2-8"), 1);
+        controllerTools c = Pad(Tools("2-8"), 1);
         Press("ToolRight");
         Press("ToolLeft");
         Assert.True(c.uiTools[0].activeSelf);
@@ -224,7 +220,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C4_APlacedCandleLightsAndAnExplosionRemovesIt()
     {
-        touchTools t = Play("3-2");
+        touchTools t = Tools("3-2");
         GameObject c = Drop(t, 3, 4, 2);
         Assert.True(c.GetComponent<candle>().candleLight.activeSelf);
         Assert.True(c.GetComponent<BoxCollider2D>().isTrigger);
@@ -238,7 +234,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C5_PlacedDynamiteBlowsUpWhatIsNear()
     {
-        touchTools t = Play("2-3");
+        touchTools t = Tools("2-3");
         GameObject p = Put(0, 11.6f, 2), s = Put(2, 10, 3.6f), b = Put(1, 8.4f, 2), d = Put(4, 12, 0.5f);
         GameObject enemy = new GameObject("crab", typeof(BoxCollider2D));
         enemy.tag = "Enemy";
@@ -262,7 +258,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C5_HeldDynamiteWaitsTheTwentiethBreakGivesTheAchievementAndTheBlastKills()
     {
-        touchTools t = Play("2-3");
+        touchTools t = Tools("2-3");
         gameManager.destroyedObjects = 19;
         At(4, 0);
         t.pointerDown(tool[4]);
@@ -283,7 +279,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C6_AStoneDroppedOnThePlayerKillsIt()
     {
-        touchTools t = Play("1-3");
+        touchTools t = Tools("1-3");
         GameObject s = Drop(t, 2, 0, 2);
         Assert.Equal(1, t.numTools[2]);
         s.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -5);
@@ -296,7 +292,7 @@ public class JobsCTests : GameTest
     [Fact]
     public void C6_StonesKillFromAboveBreakOnFirstHitRaiseDustAndSoundOnce()
     {
-        Play("1-3");
+        Tools("1-3");
         playerControl pl = gameManager.playerInstance;
         GameObject a = Put(2, -1.5f, 0.5f), b = Put(2, 6, 3), t1 = Put(1, 3, 0.25f), t2 = Put(1, 6, 0.25f);
         t1.GetComponent<BoxCollider2D>().size = t2.GetComponent<BoxCollider2D>().size = new Vector2(1, 0.5f);

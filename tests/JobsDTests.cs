@@ -5,17 +5,6 @@ using A = AchievementManager.ACH;
 
 public class JobsDTests : GameTest
 {
-    static playerControl Play(string level, Action layout = null)
-    {
-        Boot();
-        Host.Scenes[level] = () => { Scenes.Level(); layout?.Invoke(); };
-        sceneManager.playLevel(level);
-        Host.RunUntil(() => gameManager.playerInstance != null, 5);
-        return gameManager.playerInstance;
-    }
-
-    static bool Got(A a) { Steamworks.SteamUserStats.GetAchievement(a.ToString(), out bool b); return b; }
-
     static GameObject Box(string tag, float x, float y, float w = 1, float h = 1, params Type[] t)
     {
         GameObject g = new GameObject(tag, t);
@@ -64,13 +53,13 @@ public class JobsDTests : GameTest
         gameManager.persistentData.playerAttack();
         Assert.True(Host.RunUntil(() => crab == null, 2));
         Assert.Equal(1, gameManager.crabCount);
-        Assert.True(Got(A.ACH_DEFEAT_1_CRAB) && !Got(A.ACH_DEFEAT_15_CRABS));
+        Assert.True(Achieved(A.ACH_DEFEAT_1_CRAB) && !Achieved(A.ACH_DEFEAT_15_CRABS));
         gameManager.crabCount = 14;
         crab = Enemy<crabAI>(1.9f, 0.5f);
         Host.Run(0.5f);
         gameManager.persistentData.playerAttack();
         Assert.True(Host.RunUntil(() => crab == null, 2));
-        Assert.True(Got(A.ACH_DEFEAT_15_CRABS));
+        Assert.True(Achieved(A.ACH_DEFEAT_15_CRABS));
     }
 
     [Fact]
@@ -231,7 +220,7 @@ public class JobsDTests : GameTest
         GameObject stone = Body("Stone", 10, 5, -30);
         Right();
         Host.Run(1);
-        Assert.True(Got(A.ACH_FIND_SECRET_AREA) && Got(A.ACH_DROP_1_OBJECT));
+        Assert.True(Achieved(A.ACH_FIND_SECRET_AREA) && Achieved(A.ACH_DROP_1_OBJECT));
         Assert.True(stone == null);
     }
 
@@ -240,7 +229,7 @@ public class JobsDTests : GameTest
     {
         Boot();
         A[] got = { A.ACH_FIND_SECRET_AREA, A.ACH_TOUCH_FLAG, A.ACH_3_5_STAND_BETWEEN_CRABS, A.ACH_1_5_DEFEAT_0_CRABS, A.ACH_DROP_1_OBJECT };
-        Func<string> all = () => string.Concat(Array.ConvertAll(got, a => Got(a) ? "T" : "F"));
+        Func<string> all = () => string.Concat(Array.ConvertAll(got, a => Achieved(a) ? "T" : "F"));
         string[] levels = { "1-2", "1-7", "3-5" }, after = { "FFFFF", "FTFFF", "FTTFF" };
         for (int i = 0; i < 3; i++)
         {

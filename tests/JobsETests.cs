@@ -48,8 +48,6 @@ public class JobsETests : GameTest
         return Host.Prefab(g);
     }
 
-    static bool Ach(string name) { SteamUserStats.GetAchievement(name, out bool a); return a; }
-
     static bool Stored(string name)
     {
         return ((System.Collections.Generic.HashSet<string>)typeof(SteamUserStats).GetField("stored", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Contains(name);
@@ -72,13 +70,7 @@ public class JobsETests : GameTest
             playerSpawn s = Level();
             s.bossBattle = true;
             s.gameObject.SetActive(false);
-            GameObject i = new GameObject("Intro", typeof(levelIntro));
-            intro = i.GetComponent<levelIntro>();
-            intro.portrait = intro.textBackground = new[] { new Sprite("face") };
-            intro.currentPortrait = Child<Image>(i, "Face");
-            intro.currentBackground = Child<Image>(i, "Back");
-            intro.textBox = Child<Text>(i, "Text");
-            intro.intro = i;
+            intro = Intro();
             boss = lay(s.gameObject);
         };
         sceneManager.playLevel(level);
@@ -171,7 +163,7 @@ public class JobsETests : GameTest
             Assert.Equal(h, crabBossAi.health);
         }
         Assert.True(Host.RunUntil(() => GameObject.Find("Gem(Clone)") != null, 6));
-        Assert.True(k == null && Ach("ACH_DEFEAT_FIRST_BOSS") && Ach("ACH_DEFEAT_FIRST_BOSS_XOBJECTS"));
+        Assert.True(k == null && Achieved("ACH_DEFEAT_FIRST_BOSS") && Achieved("ACH_DEFEAT_FIRST_BOSS_XOBJECTS"));
         GameObject.Find("Buttons").GetComponent<mobileInput>().ButtonRight();
         Assert.True(Host.RunUntil(() => gameManager.completedLevels[7], 10));
         Assert.True(gameManager.collectedGems[7] && GameObject.Find("LevelComplete(Clone)") != null);
@@ -202,7 +194,7 @@ public class JobsETests : GameTest
             if (h == 2) Assert.Equal(40 / 60f, Speed(b), 2);
         }
         Assert.True(Host.RunUntil(() => GameObject.Find("Gem(Clone)") != null, 10));
-        Assert.True(b == null && Ach("ACH_DEFEAT_SECOND_BOSS") && Ach("ACH_DEFEAT_SECOND_BOSS_XOBJECTS") && Ach("ACH_DEFEAT_SECOND_BOSS_NO_UMBRELLA"));
+        Assert.True(b == null && Achieved("ACH_DEFEAT_SECOND_BOSS") && Achieved("ACH_DEFEAT_SECOND_BOSS_XOBJECTS") && Achieved("ACH_DEFEAT_SECOND_BOSS_NO_UMBRELLA"));
     }
 
     [Fact]
@@ -230,7 +222,7 @@ public class JobsETests : GameTest
             Assert.True(ball.hit);
         }
         Assert.True(Host.RunUntil(() => GameObject.Find("Gem(Clone)") != null, 6));
-        Assert.True(right && d == null && Ach("ACH_DEFEAT_THIRD_BOSS") && Ach("ACH_DEFEAT_THIRD_BOSS_XOBJECTS"));
+        Assert.True(right && d == null && Achieved("ACH_DEFEAT_THIRD_BOSS") && Achieved("ACH_DEFEAT_THIRD_BOSS_XOBJECTS"));
     }
 
     static readonly string[] launch = { "ACH_COLLECT_5_ORBS", "ACH_COLLECT_10_ORBS", "ACH_COLLECT_15_ORBS", "ACH_COLLECT_20_ORBS", "ACH_COLLECT_25_ORBS", "ACH_COLLECT_ALL_ORBS", "ACH_OBTAIN_3_STARS_EVERY_LEVEL", "ACH_DEFEAT_1_CRAB", "ACH_DEFEAT_15_CRABS" };
@@ -244,7 +236,7 @@ public class JobsETests : GameTest
         using (FileStream f = File.Create(saveFolder + "/dd.dat")) new BinaryFormatter().Serialize(f, p);
         Boot();
         Host.Step();
-        foreach (string a in launch) Assert.Equal(n == 30 || !(a.Contains("ALL") || a.Contains("STARS") || a.Contains("15_C")), Ach(a));
+        foreach (string a in launch) Assert.Equal(n == 30 || !(a.Contains("ALL") || a.Contains("STARS") || a.Contains("15_C")), Achieved(a));
     }
 
     [Fact]
@@ -256,9 +248,9 @@ public class JobsETests : GameTest
         Host.Step();
         AchievementManager.SetAchievement(AchievementManager.ACH.ACH_TOUCH_FLAG);
         Host.Step();
-        Assert.False(Ach("ACH_FIND_SECRET_AREA") || Stored("ACH_TOUCH_FLAG"));
+        Assert.False(Achieved("ACH_FIND_SECRET_AREA") || Stored("ACH_TOUCH_FLAG"));
         AchievementManager.SetAchievement(AchievementManager.ACH.ACH_FIND_SECRET_AREA);
-        Assert.True(Ach("ACH_FIND_SECRET_AREA") && !Stored("ACH_FIND_SECRET_AREA"));
+        Assert.True(Achieved("ACH_FIND_SECRET_AREA") && !Stored("ACH_FIND_SECRET_AREA"));
         Host.Step();
         Assert.True(Stored("ACH_FIND_SECRET_AREA"));
     }
