@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float timeScale = 1;
-        public static int frameCount { get { return World.frame; } }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -75,7 +74,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return held.Contains("key:" + key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains("key:" + key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains("key:" + key); }
         public static bool GetButton(string button) { return held.Contains("button:" + button); }
         public static bool GetButtonDown(string button) { return down.Contains("button:" + button); }
         public static bool GetButtonUp(string button) { return up.Contains("button:" + button); }
@@ -92,7 +90,6 @@ namespace UnityEngine
         /// <summary>The save folder; the host may point it anywhere.</summary>
         public static string persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-stand-in");
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-        public static void Quit() { Host.Quit(); }
     }
 
     public static class Screen
@@ -104,8 +101,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.Error.WriteLine(message); }
     }
 
     public sealed class SerializeField : Attribute { }
@@ -114,7 +109,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public static Camera main
@@ -167,11 +161,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public int GetLayerIndex(string layerName) { return 0; }
         public void Play(string stateName) { state = stateName; }
         public void Play(string stateName, int layer, float normalizedTime = 0) { state = stateName; }
@@ -194,7 +183,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool loop, mute;
+        public bool loop;
         public bool isPlaying { get; private set; }
         public bool paused { get; private set; }
         public List<AudioClip> played = new List<AudioClip>();
@@ -228,14 +217,12 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public enum LightType { Spot, Directional, Point, Area }
@@ -269,7 +256,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }
 

@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum ForceMode2D { Force, Impulse }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     [System.Flags]
     public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
@@ -15,13 +14,11 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity, gravityScale = 1, mass = 1, drag, angularDrag;
-        public bool isKinematic, simulated = true, freezeRotation;
-        public RigidbodyType2D bodyType;
+        public float gravityScale = 1, mass = 1;
+        public bool isKinematic, simulated = true;
         public RigidbodyConstraints2D constraints;
         internal Vector2 force;
 
-        public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
         public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
 
         public void AddForce(Vector2 f, ForceMode2D mode)
@@ -30,7 +27,6 @@ namespace UnityEngine
             else force += f;
         }
 
-        public void MovePosition(Vector2 p) { position = p; }
     }
 
     public class Collider2D : Behaviour
@@ -50,7 +46,6 @@ namespace UnityEngine
             }
         }
 
-        public bool OverlapPoint(Vector2 p) { Bounds b = bounds; return p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y; }
     }
 
     public class BoxCollider2D : Collider2D
@@ -65,8 +60,6 @@ namespace UnityEngine
         internal override Vector2 Size { get { return new Vector2(radius * 2, radius * 2); } }
     }
 
-    public class PolygonCollider2D : BoxCollider2D { }
-    public class EdgeCollider2D : BoxCollider2D { }
 
     public class Joint2D : Behaviour
     {
@@ -79,7 +72,6 @@ namespace UnityEngine
     }
 
     public class FixedJoint2D : Joint2D { }
-    public class HingeJoint2D : Joint2D { }
 
     public class PointEffector2D : Behaviour
     {

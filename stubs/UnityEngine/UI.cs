@@ -9,34 +9,29 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
         public float alphaHitTestMinimumThreshold;
     }
 
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public struct Navigation
     {
         public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
         public Mode mode;
-        public Selectable selectOnUp, selectOnDown, selectOnLeft, selectOnRight;
     }
 
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
         public Navigation navigation = new Navigation { mode = Navigation.Mode.Automatic };
-        public void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable { }
@@ -51,15 +46,13 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         private float current;
-        public float size = 0.2f;
         public float value { get { return current; } set { current = Mathf.Clamp01(value); } }
     }
 
     public class ScrollRect : MonoBehaviour
     {
-        public RectTransform content, viewport;
+        public RectTransform content;
         public float horizontalNormalizedPosition, verticalNormalizedPosition;
-        public Vector2 velocity;
     }
 }
 
@@ -70,13 +63,11 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current;
-        public GameObject firstSelectedGameObject;
         public GameObject currentSelectedGameObject { get; private set; }
 
         void OnEnable()
         {
             current = this;
-            if (currentSelectedGameObject == null) currentSelectedGameObject = firstSelectedGameObject;
         }
 
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
