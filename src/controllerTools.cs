@@ -59,7 +59,7 @@ public class controllerTools : MonoBehaviour {
 			// paused.
 			if (Input.GetButtonDown ("Pause") && sceneManager.curLevelIndex > 1) {
 				paused = !paused;
-				sceneManager.hideSelector (true);
+				sceneManager.hideSelector (paused);
 			}
 
 
@@ -109,18 +109,18 @@ public class controllerTools : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Counts tools with stock and subtracts one, e.g. 3 stocked tools give 2; no stocked tools
-	/// give -1.
+	/// The index of the last tool with stock, e.g. stock in slots 0 and 4 gives 4; no stocked
+	/// tools give -1.
 	/// </summary>
 	int getMax()
 	{
-		int max = 0;
+		int max = -1;
 		for (int i = 0; i < instance.numTools.Length; i++) {
 			if (instance.numTools [i] > 0) {
-				max++;
+				max = i;
 			}
 		}
-		return max - 1;
+		return max;
 	}
 
 	IEnumerator dragTool()

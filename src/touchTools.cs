@@ -104,10 +104,11 @@ public void pointerDown(GameObject tool)
             screenSpace = Camera.main.WorldToScreenPoint(tool.transform.position);
             box = currentTool.GetComponent<Collider2D>();
 
-            // The new tool first appears at the finger's x and a fixed height of
-            // Screen.height/4.5, e.g. 240 px on a 1080 px screen. This reads touch 0, so
-            // pointerDown needs an active touch.
-            currentScreenSpace = new Vector3(Input.touches[0].position.x, Screen.height / 4.5f, screenSpace.z);
+            // The new tool first appears at the pointer's x and a fixed height of
+            // Screen.height/4.5, e.g. 240 px on a 1080 px screen. The pointer is touch 0 on
+            // mobile, so there pointerDown needs an active touch, and the mouse elsewhere.
+            Vector3 pointer = gameManager.mobile ? (Vector3)Input.touches[0].position : Input.mousePosition;
+            currentScreenSpace = new Vector3(pointer.x, Screen.height / 4.5f, screenSpace.z);
             currentPosition = Camera.main.ScreenToWorldPoint(currentScreenSpace);
             currentTool.transform.position = currentPosition;
             checkCollisions();
@@ -118,16 +119,17 @@ public void pointerDown(GameObject tool)
 
     public void Drag()
     {
-        // Above the floor the tool is lifted Screen.height/8 above the finger so it isn't hidden
-        // under it. The floor is Screen.height/4.5 - Screen.height/8, e.g. 240 - 135 = 105 px on a
+        // Above the floor the tool is lifted Screen.height/8 above the pointer so it isn't hidden
+        // under a finger. The floor is Screen.height/4.5 - Screen.height/8, e.g. 240 - 135 = 105 px on a
         // 1080 px screen, and below it y is pinned at 240 px.
-        if (Input.touches[0].position.y >= (Screen.height / 4.5f)-(Screen.height/8))
+        Vector3 pointer = gameManager.mobile ? (Vector3)Input.touches[0].position : Input.mousePosition;
+        if (pointer.y >= (Screen.height / 4.5f)-(Screen.height/8))
         {
-            currentScreenSpace = new Vector3(Input.touches[0].position.x, Input.touches[0].position.y + (Screen.height/8), screenSpace.z);
+            currentScreenSpace = new Vector3(pointer.x, pointer.y + (Screen.height/8), screenSpace.z);
         }
         else
         {
-            currentScreenSpace = new Vector3(Input.touches[0].position.x, Screen.height / 4.5f, screenSpace.z);
+            currentScreenSpace = new Vector3(pointer.x, Screen.height / 4.5f, screenSpace.z);
         }
         currentPosition = Camera.main.ScreenToWorldPoint(currentScreenSpace);
         if (currentTool != null)

@@ -246,11 +246,13 @@ public class JobsATests : GameTest
         Input.SetButton("Pause", true);
         Host.Step();
         Assert.False(selector.isVisible());
-        Input.SetTouches(new Touch());
         Input.SetButton("Tool", true);
         Host.Step();
         Assert.True(Time.timeScale == 1 && !tools.overlay.activeSelf);
-        selector.hideSelector(false);
+        Input.SetButton("Pause", false);
+        Host.Step();
+        Input.SetButton("Pause", true);
+        Host.Step();
         Assert.True(selector.isVisible());
     }
 

@@ -52,7 +52,9 @@ public class JobsCTests : GameTest
     static void At(float x, float y)
     {
         Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(x, y));
-        Input.SetTouches(new Touch { position = new Vector2(s.x, s.y - Screen.height / 8) });
+        Vector2 p = new Vector2(s.x, s.y - Screen.height / 8);
+        if (gameManager.mobile) Input.SetTouches(new Touch { position = p });
+        else Input.mousePosition = p;
     }
 
     static GameObject Last(string tag) => GameObject.FindGameObjectsWithTag(tag).LastOrDefault();
@@ -82,6 +84,7 @@ public class JobsCTests : GameTest
     public void C1_DragPlacesAClearToolAndDiscardsARedOne()
     {
         touchTools t = Tools("1-1");
+        gameManager.mobile = true;
         At(0, 0.5f);
         t.pointerDown(tool[0]);
         GameObject c = Last("Platform");
@@ -189,23 +192,34 @@ public class JobsCTests : GameTest
     [Fact]
     public void C3_GamepadCyclesAndDragsTheShownTool()
     {
+        void Drag(string tag)
+        {
+            At(4, 2);
+            Input.SetButton("Tool", true);
+            Host.Step();
+            At(6, 3);
+            Host.Step();
+            Input.SetButton("Tool", false);
+            Host.Step();
+            Assert.Equal(new Vector2(6, 3), (Vector2)Last(tag).transform.position);
+        }
         touchTools t = Tools("1-1");
-        controllerTools c = Pad(t, 2);
+        controllerTools c = Pad(t, 5);
         Press("ToolRight");
         Assert.True(c.uiTools[1].activeSelf && !c.uiTools[0].activeSelf);
-        At(4, 2);
-        Input.SetButton("Tool", true);
-        Host.Step();
-        At(6, 3);
-        Host.Step();
-        Input.SetButton("Tool", false);
-        Host.Step();
+        Drag("Trampoline");
         Assert.Equal(1, t.numTools[1]);
-        Assert.Equal(new Vector2(6, 3), (Vector2)Last("Trampoline").transform.position);
         Press("ToolRight");
         Assert.True(c.uiTools[0].activeSelf && !c.uiTools[1].activeSelf);
         Press("ToolLeft");
         Assert.True(c.uiTools[1].activeSelf);
+
+        t = Tools("2-3");
+        c = Pad(t, 5);
+        Press("ToolLeft");
+        Assert.True(c.uiTools[4].activeSelf);
+        Drag("Dynamite");
+        Assert.Equal(2, t.numTools[4]);
     }
 
     [Fact]
