@@ -11,8 +11,8 @@ public class bonusLevels : MonoBehaviour {
     public Sprite Complete;
     private int gems;
     /// <summary>
-    /// Gem thresholds per bonus level; toUnlock, Levels and completedLevels must hold at least this
-    /// many entries.
+    /// Gem thresholds per bonus level; toUnlock and Levels must hold at least this many entries,
+    /// and button i is bonus level B-(i+1).
     /// </summary>
     int[] requiredToUnlock = new int[5] { 1, 4, 8, 12, 15 };
 
@@ -22,7 +22,7 @@ public class bonusLevels : MonoBehaviour {
 
         for (int i = 0; i < toUnlock.Length; i++)
         {
-            if (gameManager.completedLevels[i] == true)
+            if (gameManager.completedLevels[sceneManager.getBonusIndex("B-" + (i + 1))] == true)
             {
                 toUnlock[i].enabled = false;
                 Levels[i].GetComponent<Image>().sprite = Complete;

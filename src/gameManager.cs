@@ -489,7 +489,7 @@ public class gameManager : MonoBehaviour
         {
             BinaryFormatter binFormat = new BinaryFormatter();
             binFormat.Binder = new playerDataBinder();
-            FileStream file = File.Open(Application.persistentDataPath + "/dd.dat", FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + "/dd.dat", FileMode.Open);
             playerData data = (playerData)binFormat.Deserialize(file);
             file.Close();
             

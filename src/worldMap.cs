@@ -321,7 +321,7 @@ public class worldMap : MonoBehaviour {
     /// <summary>
     /// The direction on each axis is fixed at the start. Movement is speed per second in normalized
     /// units, so 1 crosses the whole range in one second, and an axis snaps to its target once
-    /// passed. The loop ends as soon as either axis equals its target.
+    /// passed. The loop ends once both axes equal their targets.
     /// </summary>
     IEnumerator moveMap (float horz, float vert)
     {
@@ -345,7 +345,7 @@ public class worldMap : MonoBehaviour {
             down = false;
         }
 
-        while (mapRect.horizontalNormalizedPosition != horz && mapRect.verticalNormalizedPosition != vert)
+        while (mapRect.horizontalNormalizedPosition != horz || mapRect.verticalNormalizedPosition != vert)
         {
             if (left)
             {

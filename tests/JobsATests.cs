@@ -105,6 +105,8 @@ public class JobsATests : GameTest
         Boot();
         Assert.IsType<SerializationException>(Assert.Single(Host.Errors));
         Host.Errors.Clear();
+        gameManager.Save();
+        Assert.True(File.Exists(saveFolder + "/dd.dat"));
     }
 
     [Fact]
@@ -178,7 +180,7 @@ public class JobsATests : GameTest
     {
         Boot();
         for (int i = 0; i < 5; i++) gameManager.collectedGems[i] = true;
-        gameManager.completedLevels[0] = true;
+        gameManager.completedLevels[24] = gameManager.completedLevels[1] = true;
         bonusLevels bonus = new GameObject("Bonus", typeof(bonusLevels)).GetComponent<bonusLevels>();
         bonus.Complete = new Sprite("complete");
         bonus.toUnlock = Enumerable.Range(0, 5).Select(i => Ui<Text>("More")).ToArray();
@@ -187,6 +189,7 @@ public class JobsATests : GameTest
         Host.Step();
         Assert.Same(bonus.Complete, bonus.Levels[0].GetComponent<Image>().sprite);
         Assert.True(bonus.Levels[1].interactable && !bonus.toUnlock[1].enabled && !bonus.toUnlock[0].enabled);
+        Assert.Null(bonus.Levels[1].GetComponent<Image>().sprite);
         Assert.Equal(new[] { false, false, false }, bonus.Levels.Skip(2).Select(b => b.interactable));
         Assert.Equal(new[] { "3", "7", "10" }, bonus.toUnlock.Skip(2).Select(t => t.text));
     }
@@ -226,9 +229,12 @@ public class JobsATests : GameTest
         Assert.Same(map.levels[0], EventSystem.current.currentSelectedGameObject);
         map.levels[0].GetComponent<RectTransform>().sizeDelta = new Vector2(80, 60);
         Host.Run(0.5f);
-        Assert.Equal(150f / 4000, map.mapRect.horizontalNormalizedPosition);
+        Assert.Equal((150f / 4000, 300f / 1080), (map.mapRect.horizontalNormalizedPosition, map.mapRect.verticalNormalizedPosition));
         Assert.Equal(map.levels[0].transform.position, sceneManager.staticSelector.transform.position);
         Assert.Equal(new Vector2(80, 60), sceneManager.staticSelector.GetComponent<RectTransform>().sizeDelta);
+        EventSystem.current.SetSelectedGameObject(map.levels[3]);
+        Host.Run(0.5f);
+        Assert.Equal(510f / 4000, map.mapRect.horizontalNormalizedPosition);
 
         selectorTools selector = sceneManager.staticSelector.GetComponent<selectorTools>();
         touchTools tools = null;
