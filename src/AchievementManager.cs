@@ -9,7 +9,8 @@ using Steamworks;
 public class AchievementManager : MonoBehaviour
 {
     /// <summary>
-    /// Static calls do nothing until Awake sets this and initialization has built the list.
+    /// Static calls do nothing until Awake sets this and initialization has built the list. The
+    /// first instance keeps it; a duplicate that a later Splash brings does not take it over.
     /// </summary>
     public static AchievementManager instance;  // Reference to the one instance of the script that exists
     private Achievement[] AchievementList;      // Reference to a tracked list of the game's Steam achievements
@@ -72,7 +73,10 @@ public class AchievementManager : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        instance = this;
+        if (instance == null)
+        {
+            instance = this;
+        }
     }
     void Start()
     {

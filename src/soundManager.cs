@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Created once by gameManager and kept across scenes. The music is introSource's clip followed by
@@ -18,12 +19,29 @@ public class soundManager : MonoBehaviour
 
     private float musicVolume;
     private bool musicStarted = false;
+    private AudioClip gameLoop;
 
     void Awake()
     {
         instance = this;
         DontDestroyOnLoad(gameObject);
         musicVolume = loopSource.volume;
+        gameLoop = loopSource.clip;
+        SceneManager.sceneLoaded += sceneLoaded;
+    }
+
+    /// <summary>
+    /// The first scene loaded after the credits brings the game's own music back.
+    /// </summary>
+    void sceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (loopSource.clip == creditsMusic)
+        {
+            loopSource.Stop();
+            loopSource.clip = gameLoop;
+            musicStarted = false;
+            toggleMusic();
+        }
     }
 
     void Start()

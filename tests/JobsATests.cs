@@ -61,6 +61,8 @@ public class JobsATests : GameTest
         Host.Step();
         Assert.True(manager == null && first != null);
         Assert.Same(first, gameManager.persistentData);
+        AchievementManager.SetAchievement(AchievementManager.ACH.ACH_FIND_SECRET_AREA);
+        Assert.True(Achieved("ACH_FIND_SECRET_AREA"));
     }
 
     [Fact]
@@ -211,6 +213,9 @@ public class JobsATests : GameTest
         Host.Run(9.8f);
         Assert.Equal("", Scene);
         Assert.True(Host.RunUntil(() => Scene == "Splash", 0.5f));
+        Map();
+        Assert.True(soundManager.instance.introSource.isPlaying && soundManager.instance.loopSource.isPlaying);
+        Assert.Equal("loop", soundManager.instance.loopSource.clip.name);
 
         gameManager.specialEnding = true;
         c = new GameObject("Credits", typeof(credits)).GetComponent<credits>();
@@ -275,10 +280,10 @@ public class JobsATests : GameTest
         new GameObject("b", typeof(mobileInput)).GetComponent<mobileInput>().ButtonRight();
         levelComplete tally = null;
         Host.RunUntil(() => (tally = GameObject.Find("LevelComplete(Clone)")?.GetComponent<levelComplete>())?.mainButton.interactable == true, 20);
-        Assert.True(s.introSource.paused && s.loopSource.paused);
+        Assert.True(s.loopSource.paused && !s.introSource.isPlaying);
         Assert.Equal(new[] { "MapFrag", "finish", "piece" }, s.effectsSource.played.Select(c => c.name));
         tally.map();
-        Assert.True(s.introSource.isPlaying && s.loopSource.isPlaying);
+        Assert.True(s.loopSource.isPlaying);
 
         soundManager.quiet(true);
         Assert.Equal(0.25f, s.loopSource.volume);
@@ -288,11 +293,14 @@ public class JobsATests : GameTest
         soundManager.playBossDeath(shake);
         soundManager.playBossDeath(shake);
         Assert.Single(s.effectsSource.played, shake);
+        Host.Run(1.1f);
+        soundManager.playBossDeath(shake);
+        Assert.Equal(2, s.effectsSource.played.Count(c => c == shake));
 
         gameManager.sfx = gameManager.music = false;
         soundManager.playSound(shake);
         soundManager.playBossDeath(new AudioClip("other"));
-        Assert.Equal(4, s.effectsSource.played.Count);
+        Assert.Equal(5, s.effectsSource.played.Count);
         soundManager.toggleMusic();
         soundManager.playCreditsMusic();
         Assert.False(s.introSource.isPlaying || s.loopSource.isPlaying);

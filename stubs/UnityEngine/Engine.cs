@@ -178,25 +178,30 @@ namespace UnityEngine
         public float length { get; private set; }
     }
 
-    /// <summary>Records what it plays (host: played) and whether it is playing or paused.</summary>
+    /// <summary>
+    /// Records what it plays (host: played) and whether it is playing or paused; a clip that does
+    /// not loop stops once its length has passed in real time.
+    /// </summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
-        public bool isPlaying { get; private set; }
+        private bool playing;
+        private float left;
+        public bool isPlaying { get { return playing && (loop || Time.unscaledTime < left); } }
         public bool paused { get; private set; }
         public List<AudioClip> played = new List<AudioClip>();
 
         internal override void AfterCopy() { played = new List<AudioClip>(); }
 
-        public void Play() { isPlaying = true; paused = false; played.Add(clip); }
+        public void Play() { playing = true; paused = false; left = Time.unscaledTime + (clip == null ? 0 : clip.length); played.Add(clip); }
         public void PlayDelayed(float delay) { Play(); }
         public void PlayOneShot(AudioClip shot) { played.Add(shot); }
         public void PlayOneShot(AudioClip shot, float volumeScale) { played.Add(shot); }
-        public void Stop() { isPlaying = false; paused = false; }
-        public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
-        public void UnPause() { if (paused) { isPlaying = true; paused = false; } }
+        public void Stop() { playing = false; paused = false; }
+        public void Pause() { if (isPlaying) { playing = false; paused = true; left -= Time.unscaledTime; } }
+        public void UnPause() { if (paused) { playing = true; paused = false; left += Time.unscaledTime; } }
     }
 
     public class Sprite : Object
