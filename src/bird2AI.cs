@@ -37,7 +37,7 @@ public class bird2AI : MonoBehaviour
         {
             StartCoroutine(die());
         }
-        else if ((Mathf.Abs(distance) < 5) && (playerX < (enemyX * -direction)))
+        else if ((Mathf.Abs(distance) < 5) && (playerX * -direction < (enemyX * -direction)))
         {
             attackPlayer();
         }

@@ -99,12 +99,12 @@ public class playerControl : MonoBehaviour
 
     /// <summary>
     /// Grounded when a solid collider other than the player's own lies in a thin strip under the
-    /// box collider.
+    /// box collider, kept inside its sides so that a wall flush with a side is not ground.
     /// </summary>
     void checkGround()
     {
         Bounds feet = GetComponent<BoxCollider2D>().bounds;
-        Collider2D[] hits = Physics2D.OverlapAreaAll(new Vector2(feet.min.x, feet.min.y), new Vector2(feet.max.x, feet.min.y - 0.1f));
+        Collider2D[] hits = Physics2D.OverlapAreaAll(new Vector2(feet.min.x + 0.01f, feet.min.y), new Vector2(feet.max.x - 0.01f, feet.min.y - 0.1f));
         grounded = false;
         foreach (Collider2D hit in hits)
         {

@@ -98,6 +98,16 @@ public class JobsBTests : GameTest
         Pad.ButtonJumpDown();
         Host.Step();
         Assert.InRange(body.velocity.y, 14.1f, 14.2f);
+        Pad.ButtonJumpUp();
+        BoxCollider2D wall = new GameObject("Wall", typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
+        wall.transform.position = At(11, 3);
+        wall.size = new Vector2(1, 4);
+        p.transform.position = At(10, 3);
+        body.velocity = Vector2.zero;
+        Host.Step();
+        Pad.ButtonJumpDown();
+        Host.Step();
+        Assert.Equal(0, body.velocity.y);
     }
 
     [Fact]

@@ -94,6 +94,9 @@ public class JobsDTests : GameTest
     public void D2_SwoopingBirdTurnsOnAHitAndDivesAtANearPlayer()
     {
         playerControl p = Play("2-1");
+        Animator right = Enemy<bird2AI>(10, 9).GetComponent<Animator>();
+        Assert.True(Host.RunUntil(() => { p.transform.position = new Vector3(right.transform.position.x + 3, 0.5f); return right.GetBool("Attack"); }, 4));
+        p.transform.position = new Vector3(0, 0.5f);
         Box("Untagged", 8.9f, 2, 1, 4);
         Animator anim = Enemy<bird2AI>(8, 2).GetComponent<Animator>();
         Assert.True(Host.RunUntil(() => anim.GetBool("Attack"), 4));
