@@ -119,8 +119,8 @@ public void pointerDown(GameObject tool)
 
     public void Drag()
     {
-        // Above the floor the tool is lifted Screen.height/8 above the pointer so it isn't hidden
-        // under a finger. The floor is Screen.height/4.5 - Screen.height/8, e.g. 240 - 135 = 105 px on a
+        // Above the floor the tool is lifted Screen.height/8 above the pointer so a finger doesn't
+        // hide it. The floor is Screen.height/4.5 - Screen.height/8, e.g. 240 - 135 = 105 px on a
         // 1080 px screen, and below it y is pinned at 240 px.
         Vector3 pointer = gameManager.mobile ? (Vector3)Input.touches[0].position : Input.mousePosition;
         if (pointer.y >= (Screen.height / 4.5f)-(Screen.height/8))

@@ -188,20 +188,21 @@ namespace UnityEngine
         public float volume = 1;
         public bool loop;
         private bool playing;
-        private float left;
-        public bool isPlaying { get { return playing && (loop || Time.unscaledTime < left); } }
+        /// <summary>When the clip ends; while paused, the time it has left.</summary>
+        private float ends;
+        public bool isPlaying { get { return playing && (loop || Time.unscaledTime < ends); } }
         public bool paused { get; private set; }
         public List<AudioClip> played = new List<AudioClip>();
 
         internal override void AfterCopy() { played = new List<AudioClip>(); }
 
-        public void Play() { playing = true; paused = false; left = Time.unscaledTime + (clip == null ? 0 : clip.length); played.Add(clip); }
+        public void Play() { playing = true; paused = false; ends = Time.unscaledTime + (clip == null ? 0 : clip.length); played.Add(clip); }
         public void PlayDelayed(float delay) { Play(); }
         public void PlayOneShot(AudioClip shot) { played.Add(shot); }
         public void PlayOneShot(AudioClip shot, float volumeScale) { played.Add(shot); }
         public void Stop() { playing = false; paused = false; }
-        public void Pause() { if (isPlaying) { playing = false; paused = true; left -= Time.unscaledTime; } }
-        public void UnPause() { if (paused) { playing = true; paused = false; left += Time.unscaledTime; } }
+        public void Pause() { if (isPlaying) { playing = false; paused = true; ends -= Time.unscaledTime; } }
+        public void UnPause() { if (paused) { playing = true; paused = false; ends += Time.unscaledTime; } }
     }
 
     public class Sprite : Object
