@@ -37,7 +37,6 @@ public class soundManager : MonoBehaviour
     {
         if (loopSource.clip == creditsMusic)
         {
-            loopSource.Stop();
             loopSource.clip = gameLoop;
             musicStarted = false;
             toggleMusic();
