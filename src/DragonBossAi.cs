@@ -39,6 +39,7 @@ public class DragonBossAi: MonoBehaviour {
 	/// Unlike the crab, health is per instance and is only changed through hit.
 	/// </summary>
 	private int health = 3;
+	private bool dying;
 
 	public static State currentState;
 	public bool displayingIntro;
@@ -83,7 +84,10 @@ public class DragonBossAi: MonoBehaviour {
 	void Update () {
 		if (health < 1) {
 			currentState = State.Wait;
-			StartCoroutine (die ());
+			if (!dying) {
+				dying = true;
+				StartCoroutine (die ());
+			}
 		}
 
 		switch (currentState) {

@@ -31,6 +31,7 @@ public class crabBossAi : MonoBehaviour {
 
 	public static int direction = -1;
 	public static int health = 3;
+	private bool dying;
 
 	public static State currentState;
 	public bool displayingIntro = false;
@@ -57,13 +58,15 @@ public class crabBossAi : MonoBehaviour {
   }
 
 	/// <summary>
-	/// health stays below 1 after death starts, so die is started again on every frame until the
-	/// object is destroyed.
+	/// Once health is below 1 the state is held at Wait every frame and die is started once.
 	/// </summary>
 	void Update () {
 		if (health < 1) {
 			currentState = State.Wait;
-			StartCoroutine(die());
+			if (!dying) {
+				dying = true;
+				StartCoroutine(die());
+			}
 		}
 		
 		// Every state except Wait stops all running coroutines first, which also cancels any

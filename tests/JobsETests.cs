@@ -162,11 +162,20 @@ public class JobsETests : GameTest
             Host.Step();
             Assert.Equal(h, crabBossAi.health);
         }
+        Assert.InRange(Fade(), 0.25f, 0.35f);
         Assert.True(Host.RunUntil(() => GameObject.Find("Gem(Clone)") != null, 6));
         Assert.True(k == null && Achieved("ACH_DEFEAT_FIRST_BOSS") && Achieved("ACH_DEFEAT_FIRST_BOSS_XOBJECTS"));
         GameObject.Find("Buttons").GetComponent<mobileInput>().ButtonRight();
         Assert.True(Host.RunUntil(() => gameManager.completedLevels[7], 10));
         Assert.True(gameManager.collectedGems[7] && GameObject.Find("LevelComplete(Clone)") != null);
+    }
+
+    // How far the music fades in the half second after the boss's health runs out.
+    static float Fade()
+    {
+        float volume = soundManager.instance.loopSource.volume;
+        Host.Run(0.5f);
+        return volume - soundManager.instance.loopSource.volume;
     }
 
     static float Speed(Component b)
@@ -221,6 +230,7 @@ public class JobsETests : GameTest
             Host.Step();
             Assert.True(ball.hit);
         }
+        Assert.InRange(Fade(), 0.25f, 0.35f);
         Assert.True(Host.RunUntil(() => GameObject.Find("Gem(Clone)") != null, 6));
         Assert.True(right && d == null && Achieved("ACH_DEFEAT_THIRD_BOSS") && Achieved("ACH_DEFEAT_THIRD_BOSS_XOBJECTS"));
     }
