@@ -131,6 +131,8 @@ public class levelButton : MonoBehaviour
 	{
 		if(usingStone && thisStone != null)
 		{
+			usingStone = false;
+			thisStone = null;
 			StopAllCoroutines();
 			StartCoroutine(buttonGrow());
 		}

@@ -12,14 +12,14 @@ public class nextArea : MonoBehaviour {
     /// </summary>
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.gameObject.tag == "Player")
+        if (collision.gameObject.tag == "Player" && this.enabled)
         {
             startBounds.SetActive(false);
             nextBounds.SetActive(true);
             collision.gameObject.transform.position += new Vector3(5, 0, 0);
             GameObject.FindGameObjectWithTag("MainCamera").GetComponent<playerCam>().Reset();
-            // Disabling the component stops later trigger callbacks, so the area change happens
-            // only once.
+            // Trigger callbacks still reach a disabled component, so the check above keeps the area
+            // change to once.
             this.enabled = false;
         }
     }

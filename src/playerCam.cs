@@ -89,7 +89,7 @@ public class playerCam : MonoBehaviour {
 
 	bool CheckYMargin()
 	{
-		return Mathf.Abs (transform.position.y-player.position.y - lowCamHeight) > yMargin;
+		return Mathf.Abs (transform.position.y-player.position.y + lowCamHeight) > yMargin;
 	}
 	
 	void Update ()
@@ -119,9 +119,7 @@ public class playerCam : MonoBehaviour {
 	public void TrackPlayer ()
 	{
 		float targetX = transform.position.x;
-		// Starting from y minus lowCamHeight means the camera drifts down by that amount each
-		// frame it is not moving on Y.
-		float targetY = transform.position.y - lowCamHeight;
+		float targetY = transform.position.y;
 
 		if(CheckXMargin ())
 			targetX = Mathf.Lerp (transform.position.x, player.position.x, xSmooth * Time.deltaTime);
@@ -151,7 +149,7 @@ public class playerCam : MonoBehaviour {
 	{
 		
 		float targetX = transform.position.x;
-		float targetY = transform.position.y - lowCamHeight;
+		float targetY = transform.position.y;
 
 		targetX = Mathf.Clamp (targetX, minXAndY.x, maxXAndY.x);
 		targetY = Mathf.Clamp (targetY, minXAndY.y, maxXAndY.y);

@@ -141,16 +141,22 @@ public class JobsBTests : GameTest
         Assert.False(area.startBounds.activeSelf);
         Host.Step();
         Assert.Equal(11 + 5 * 16f / 9, cam.position.x, 3);
+        p.transform.position = At(4, 0.5f);
+        Host.Step();
+        Assert.Equal(4, p.transform.position.x, 1);
     }
 
     [Fact]
     public void LowCameraAimsThreeUnitsBelowThePlayerAndStaysThere()
     {
-        Play("1-2", () => Camera.main.GetComponent<playerCam>().camLow = true);
+        playerControl p = Play("1-2", () => Camera.main.GetComponent<playerCam>().camLow = true);
         Transform cam = Camera.main.transform;
         Host.Run(3);
         Assert.InRange(cam.position.y, -3.5f, -1.5f);
         Assert.False(Host.RunUntil(() => cam.position.y < -3.5f || cam.position.y > -1.5f, 3));
+        float y = cam.position.y;
+        p.transform.position += new Vector3(0, 0.5f, 0);
+        Assert.False(Host.RunUntil(() => cam.position.y != y, 1));
     }
 
     [Fact]

@@ -154,6 +154,18 @@ public class JobsDTests : GameTest
         Host.Run(0.6f);
         Assert.True(gate.activeSelf);
         Assert.Equal(0.75f, plate.transform.localScale.y);
+        GameObject stone = Body("Stone", 3, 1.2f);
+        Host.Run(0.6f);
+        Assert.False(gate.activeSelf);
+        stone.transform.position = new Vector3(-5, 0.5f, 0);
+        Host.Run(0.6f);
+        Assert.True(gate.activeSelf);
+        p.transform.position = new Vector3(3, 1.2f, 0);
+        Host.Run(0.6f);
+        Assert.False(gate.activeSelf);
+        p.transform.position = new Vector3(0, 0.5f, 0);
+        Host.Run(0.6f);
+        Assert.True(gate.activeSelf);
     }
 
     [Fact]

@@ -88,6 +88,7 @@ public class JobsETests : GameTest
     static crabBossAi Crab(GameObject s)
     {
         crabBossAi k = Boss<crabBossAi>(30, 0.5f);
+        Camera.main.GetComponent<playerCam>().camLow = true;
         k.entryBound = Mark(34);
         k.otherBound = Mark(0);
         k.playerSpawn = s;
@@ -170,11 +171,13 @@ public class JobsETests : GameTest
         Assert.True(gameManager.collectedGems[7] && GameObject.Find("LevelComplete(Clone)") != null);
     }
 
-    // How far the music fades in the half second after the boss's health runs out.
+    // How far the music fades in the half second after the boss's health runs out; the camera
+    // only shakes meanwhile.
     static float Fade()
     {
-        float volume = soundManager.instance.loopSource.volume;
+        float volume = soundManager.instance.loopSource.volume, y = Camera.main.transform.position.y;
         Host.Run(0.5f);
+        Assert.InRange(Camera.main.transform.position.y - y, -0.5f, 0.5f);
         return volume - soundManager.instance.loopSource.volume;
     }
 
