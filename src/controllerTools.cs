@@ -46,11 +46,12 @@ public class controllerTools : MonoBehaviour {
 					print ("Submit Pressed");
 				}
 
-				if (Input.GetButtonDown ("ToolLeft")) {
+				// With no tool stocked (max -1) there is nothing to cycle to.
+				if (Input.GetButtonDown ("ToolLeft") && max >= 0) {
 					previousTool (uiTools);
 				}
 
-				if (Input.GetButtonDown ("ToolRight")) {
+				if (Input.GetButtonDown ("ToolRight") && max >= 0) {
 					nextTool (uiTools);
 				}
 			}

@@ -163,7 +163,7 @@ public void pointerDown(GameObject tool)
             }
 
             //Cancel darkness if candle is placed
-            if (currentTool.tag == "Candle")
+            if (currentTool.tag == "Candle" && currentTool.GetComponent<SpriteRenderer>().color == Color.white)
             {
                 currentTool.GetComponent<candle>().turnOnLight();
                 currentTool.GetComponent<BoxCollider2D>().isTrigger = true;

@@ -223,11 +223,19 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C3_ASingleToolStaysShown()
+    public void C3_ASingleToolStaysShownAndNoStockCyclesNothing()
     {
         controllerTools c = Pad(Tools("2-8"), 1);
         Press("ToolRight");
         Press("ToolLeft");
+        Assert.True(c.uiTools[0].activeSelf);
+
+        Host.Scenes["Demo"] = () => Scenes.Level();
+        sceneManager.changeScene("Demo");
+        Host.Step();
+        c = Pad(GameObject.Find("UI").GetComponent<touchTools>(), 5);
+        Press("ToolLeft");
+        Press("ToolRight");
         Assert.True(c.uiTools[0].activeSelf);
     }
 
@@ -239,6 +247,11 @@ public class JobsCTests : GameTest
         Assert.True(c.GetComponent<candle>().candleLight.activeSelf);
         Assert.True(c.GetComponent<BoxCollider2D>().isTrigger);
         Assert.Equal(1, t.numTools[3]);
+        t.pointerDown(tool[3]);
+        GameObject red = Last("Candle");
+        t.Drag();
+        t.pointerUp();
+        Assert.False(red.GetComponent<candle>().candleLight.activeSelf);
         Object.Instantiate(boom, new Vector3(5, 2), Quaternion.identity);
         Host.Step();
         Host.Step();
