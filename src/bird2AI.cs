@@ -18,6 +18,7 @@ public class bird2AI : MonoBehaviour
     float timeSinceLastAttack = 0;
 
     Animator anim;
+    bool dying;
 
     void Awake()
     {
@@ -35,7 +36,9 @@ public class bird2AI : MonoBehaviour
 
         if (anim.GetBool("Die"))
         {
-            StartCoroutine(die());
+            if (!dying)
+                StartCoroutine(die());
+            dying = true;
         }
         else if ((Mathf.Abs(distance) < 5) && (playerX * -direction < (enemyX * -direction)))
         {

@@ -18,7 +18,9 @@ public class birdAI : MonoBehaviour
     {
         if (anim.GetBool("Die"))
         {
-            StartCoroutine(die());
+            // die clears deadly at once, so it is started only once.
+            if (deadly)
+                StartCoroutine(die());
         }
         else
         {

@@ -245,7 +245,7 @@ public class birdBossAi : MonoBehaviour {
 			//DIE IF HEALTH IS 0
 			if(health < 1) {
 				currentState = State.Die;
-				StopCoroutine(fly());
+				yield break;
 			}
 
 		}

@@ -21,7 +21,7 @@ public class selectorTools : MonoBehaviour
         if (selector == null)
             selector = sceneManager.staticSelector;
 
-        if (selectionBox == null)
+        if (selectionBox == null && selector != null)
             selectionBox = selector.GetComponent<RectTransform>();
 
         GameObject currentController = EventSystem.current.currentSelectedGameObject;

@@ -6,15 +6,16 @@ public class touchInput : MonoBehaviour {
 	public RectTransform touchZone;
 
 	/// <summary>
-	/// Swipe threshold is half the screen height in pixels, taken when the component is created.
+	/// Swipe threshold is half the screen height in pixels, taken when the component starts.
 	/// </summary>
-	public float minSwipeDistX = Screen.height / 2;
+	public float minSwipeDistX;
 
 	private Camera mainCam;
 
 	void Start()
 	{
 		mainCam = GameObject.FindGameObjectWithTag ("MainCamera").GetComponent<Camera> ();
+		minSwipeDistX = Screen.height / 2;
 
 	}
 
