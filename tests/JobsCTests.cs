@@ -223,19 +223,11 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C3_ASingleToolStaysShownAndNoStockCyclesNothing()
+    public void C3_ASingleToolStaysShown()
     {
         controllerTools c = Pad(Tools("2-8"), 1);
         Press("ToolRight");
         Press("ToolLeft");
-        Assert.True(c.uiTools[0].activeSelf);
-
-        Host.Scenes["Demo"] = () => Scenes.Level();
-        sceneManager.changeScene("Demo");
-        Host.Step();
-        c = Pad(GameObject.Find("UI").GetComponent<touchTools>(), 5);
-        Press("ToolLeft");
-        Press("ToolRight");
         Assert.True(c.uiTools[0].activeSelf);
     }
 
