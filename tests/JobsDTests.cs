@@ -147,25 +147,20 @@ public class JobsDTests : GameTest
     {
         GameObject gate = null, plate = null;
         playerControl p = Play("B-4", () => { gate = Box("Untagged", 6, 1); plate = Plate(3, gate); });
-        p.transform.position = new Vector3(3, 1.2f, 0);
-        Host.Run(0.6f);
-        Assert.False(gate.activeSelf);
-        p.transform.position = new Vector3(0, 0.5f, 0);
-        Host.Run(0.6f);
-        Assert.True(gate.activeSelf);
+        void Move(GameObject g, float x, float y, bool open)
+        {
+            g.transform.position = new Vector3(x, y, 0);
+            Host.Run(0.6f);
+            Assert.Equal(open, gate.activeSelf);
+        }
+        Move(p.gameObject, 3, 1.2f, false);
+        Move(p.gameObject, 0, 0.5f, true);
         Assert.Equal(0.75f, plate.transform.localScale.y);
         GameObject stone = Body("Stone", 3, 1.2f);
-        Host.Run(0.6f);
-        Assert.False(gate.activeSelf);
-        stone.transform.position = new Vector3(-5, 0.5f, 0);
-        Host.Run(0.6f);
-        Assert.True(gate.activeSelf);
-        p.transform.position = new Vector3(3, 1.2f, 0);
-        Host.Run(0.6f);
-        Assert.False(gate.activeSelf);
-        p.transform.position = new Vector3(0, 0.5f, 0);
-        Host.Run(0.6f);
-        Assert.True(gate.activeSelf);
+        Move(stone, 3, 1.2f, false);
+        Move(stone, -5, 0.5f, true);
+        Move(p.gameObject, 3, 1.2f, false);
+        Move(p.gameObject, 0, 0.5f, true);
     }
 
     [Fact]
