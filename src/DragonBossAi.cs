@@ -196,9 +196,9 @@ public class DragonBossAi: MonoBehaviour {
 		GameObject[] balls = new GameObject[numFire];
 		for (int i = 0; i < numFire; i++) {
 			if (direction < 0) {
-				balls [i] = (GameObject)Instantiate (fire, fireOriginLeft.position, Quaternion.Euler(180.0f, 0.0f, angle - (i * 10)), fireParent);
+				balls [i] = Instantiate (fire, fireOriginLeft.position, Quaternion.Euler(180.0f, 0.0f, angle - (i * 10)), fireParent);
 			} else {
-				balls [i] = (GameObject)Instantiate (fire, fireOriginRight.position, Quaternion.Euler(180.0f, 0.0f, -angle + (i * 10)), fireParent);
+				balls [i] = Instantiate (fire, fireOriginRight.position, Quaternion.Euler(180.0f, 0.0f, -angle + (i * 10)), fireParent);
 			}
 
 			balls [i].transform.localScale = new Vector3 (fire.transform.localScale.x * direction, fire.transform.localScale.y, 1.0f);
@@ -383,7 +383,7 @@ public class DragonBossAi: MonoBehaviour {
 				float maxY = b.center.y + b.extents.y;
 				float nX = 0.0f;
 				float nY = 0.0f;
-				int amountOfRubble = (int)Random.Range (6, 12);
+				int amountOfRubble = Random.Range (6, 12);
 				for (int j = 0; j < amountOfRubble; j++) {
 					nX = Random.Range (minX, maxX);
 					nY = Random.Range (minY, maxY);
@@ -401,7 +401,7 @@ public class DragonBossAi: MonoBehaviour {
 				float maxY = b.center.y + b.extents.y;
 				float nX = 0.0f;
 				float nY = 0.0f;
-				int amountOfRubble = (int)Random.Range (6, 12);
+				int amountOfRubble = Random.Range (6, 12);
 				for (int j = 0; j < amountOfRubble; j++) {
 					nX = Random.Range (minX, maxX);
 					nY = Random.Range (minY, maxY);

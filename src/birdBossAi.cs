@@ -377,7 +377,7 @@ public class birdBossAi : MonoBehaviour {
 		}
 				
 		//CREATE GEM IN THE WORLD AND DESTROY BOSS
-		GameObject gemInstance = (GameObject)Instantiate (gem,transform.transform.position, Quaternion.identity);
+		Instantiate (gem,transform.position, Quaternion.identity);
 		Destroy (this.gameObject);
 
 		

@@ -32,7 +32,7 @@ public class bossBirdBody : MonoBehaviour {
 				randomX = Random.Range(left,right);
 				randomY = Random.Range(down, up);
 				
-				GameObject rubbleInstance = (GameObject)Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
+				Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
 			}
 			
 			Destroy(collision.gameObject);

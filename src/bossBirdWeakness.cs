@@ -42,7 +42,7 @@ public class bossBirdWeakness : MonoBehaviour {
 				randomX = Random.Range(left,right);
 				randomY = Random.Range(down, up);
 				
-				GameObject rubbleInstance = (GameObject)Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
+				Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
 			}
 			
 			Destroy(collision.gameObject);

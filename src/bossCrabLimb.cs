@@ -29,7 +29,7 @@ public class bossCrabLimb : MonoBehaviour {
 				randomX = Random.Range(left,right);
 				randomY = Random.Range(down, up);
 				
-				GameObject rubbleInstance = (GameObject)Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
+				Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
 			}
 			
 			Destroy(collision.gameObject);

@@ -31,7 +31,7 @@ public class bossCrabWeakness : MonoBehaviour {
 				randomX = Random.Range(left,right);
 				randomY = Random.Range(down, up);
 				
-				GameObject rubbleInstance = (GameObject)Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
+				Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
 			}
 			
 			Destroy(collision.gameObject);
@@ -57,7 +57,7 @@ public class bossCrabWeakness : MonoBehaviour {
 				randomX = Random.Range(left,right);
 				randomY = Random.Range(down, up);
 				
-				GameObject rubbleInstance = (GameObject)Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
+				Instantiate (rubble, new Vector2(randomX, randomY), Quaternion.identity);
 			}
 			
 			Destroy(collision.gameObject);

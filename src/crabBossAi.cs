@@ -150,8 +150,7 @@ public class crabBossAi : MonoBehaviour {
 		anim.SetBool ("Defending", true);
 		anim.SetTrigger ("Defend");
 		// Integer overload: the upper bound is exclusive, so the wait is 2, 3 or 4 seconds.
-		int r = Random.Range (2, 5);
-		yield return new WaitForSeconds ((float)r);
+		yield return new WaitForSeconds (Random.Range (2, 5));
 		anim.SetBool ("Defending", false);
 		currentState = State.Shake;
 	}
@@ -238,9 +237,7 @@ public class crabBossAi : MonoBehaviour {
 				float maxY = b.center.y + b.extents.y;
 				float nX = 0.0f;
 				float nY = 0.0f;
-				// The float overload with a truncating cast gives 6 to 11 pieces of rubble; 12
-				// appears only when the float lands exactly on it.
-				amountOfRubble = (int)Random.Range(6, 12);
+				amountOfRubble = Random.Range(6, 12);
 				for (int j = 0; j < amountOfRubble; j++) {
 					nX = Random.Range (minX, maxX);
 					nY = Random.Range (minY, maxY);
@@ -260,7 +257,7 @@ public class crabBossAi : MonoBehaviour {
 				float maxY = b.center.y + b.extents.y;
 				float nX = 0.0f;
 				float nY = 0.0f;
-				amountOfRubble = (int)Random.Range(6, 12);
+				amountOfRubble = Random.Range(6, 12);
 				for (int j = 0; j < amountOfRubble; j++) {
 					nX = Random.Range (minX, maxX);
 					nY = Random.Range (minY, maxY);

@@ -55,7 +55,7 @@ public class levelComplete : MonoBehaviour {
         int i = 0;
         // The while loop uses !=, so a collected count above the number of slots would run past
         // the end of frags.
-        int max = (int)gameManager.currentmapFrags;
+        int max = gameManager.currentmapFrags;
         while (i != max)
         {
             if (max >= i)
