@@ -427,9 +427,9 @@ public class DragonBossAi: MonoBehaviour {
 			yield return new WaitForEndOfFrame ();
 		}
 		AchievementManager.SetAchievement(AchievementManager.ACH.ACH_DEFEAT_THIRD_BOSS);
-		touchTools m = GameObject.FindGameObjectWithTag ("UI").GetComponent<touchTools> ();
+		touchTools toolsInstance = GameObject.FindGameObjectWithTag ("UI").GetComponent<touchTools> ();
 		// Bonus achievement only if at most 5 of tool 0 and none of tool 2 were used.
-		if ((m.originalTools[0] - m.numTools [0] <= 5) && (m.originalTools[2] - m.numTools [2] <= 0)) {
+		if ((toolsInstance.originalTools[0] - toolsInstance.numTools [0] <= 5) && (toolsInstance.originalTools[2] - toolsInstance.numTools [2] <= 0)) {
 			AchievementManager.SetAchievement (AchievementManager.ACH.ACH_DEFEAT_THIRD_BOSS_XOBJECTS);
 		}
 		Instantiate (gem, transform.position, Quaternion.identity);

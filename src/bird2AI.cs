@@ -147,24 +147,24 @@ public class bird2AI : MonoBehaviour
 
         // Contact right of centre turns the bird left and contact left of it turns it right; the x
         // scale sign flips the sprite to match.
-        bool south = contactPoint.x > center.x;
-        bool north = contactPoint.x < center.x;
+        bool right = contactPoint.x > center.x;
+        bool left = contactPoint.x < center.x;
         // Only a stone hitting above centre plus half the extent, the top quarter of the bounds,
         // kills the bird.
-        bool west = contactPoint.y > center.y + extents.y/2;
-        float w = Mathf.Abs(transform.localScale.x);
+        bool above = contactPoint.y > center.y + extents.y/2;
+        float scale = Mathf.Abs(transform.localScale.x);
 
-        if (south && collision.gameObject.tag != "Player")
+        if (right && collision.gameObject.tag != "Player")
         {
             direction = -1;
-            transform.localScale = new Vector3(w, w, 1);
+            transform.localScale = new Vector3(scale, scale, 1);
         }
-        if (north && collision.gameObject.tag != "Player")
+        if (left && collision.gameObject.tag != "Player")
         {
             direction = 1;
-            transform.localScale = new Vector3(-w, w, 1);
+            transform.localScale = new Vector3(-scale, scale, 1);
         }
-        if (west && collision.gameObject.tag == "Stone")
+        if (above && collision.gameObject.tag == "Stone")
         {
             Destroy(gameObject);
         }

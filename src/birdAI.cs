@@ -64,22 +64,22 @@ public class birdAI : MonoBehaviour
 
         // A hit right of centre sends the bird left and left of centre sends it right; contact at
         // exactly the centre x turns neither way.
-        bool south = contactPoint.x > center.x;
-        bool north = contactPoint.x < center.x;
-        bool west = contactPoint.y > center.y + extents.y/2;
-        float w = Mathf.Abs(transform.localScale.x);
+        bool right = contactPoint.x > center.x;
+        bool left = contactPoint.x < center.x;
+        bool above = contactPoint.y > center.y + extents.y/2;
+        float scale = Mathf.Abs(transform.localScale.x);
 
-        if (south && collision.gameObject.tag != "Player")
+        if (right && collision.gameObject.tag != "Player")
         {
             direction = -1;
-            transform.localScale = new Vector3(w, w, 1);
+            transform.localScale = new Vector3(scale, scale, 1);
         }
-        if (north && collision.gameObject.tag != "Player")
+        if (left && collision.gameObject.tag != "Player")
         {
             direction = 1;
-            transform.localScale = new Vector3(-w, w, 1);
+            transform.localScale = new Vector3(-scale, scale, 1);
         }
-        if (west && collision.gameObject.tag == "Stone")
+        if (above && collision.gameObject.tag == "Stone")
         {
             Destroy(gameObject);
         }

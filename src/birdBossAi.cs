@@ -366,10 +366,10 @@ public class birdBossAi : MonoBehaviour {
 
 		//GIVE ACHIEVEMENTS
 		AchievementManager.SetAchievement(AchievementManager.ACH.ACH_DEFEAT_SECOND_BOSS);
-		touchTools instance =  GameObject.FindGameObjectWithTag ("UI").GetComponent<touchTools>();
+		touchTools toolsInstance =  GameObject.FindGameObjectWithTag ("UI").GetComponent<touchTools>();
 		// Compares how many of the first tool type the player started with and how many are left,
 		// so the achievement needs three or fewer used.
-		if (instance.originalTools [0] - instance.numTools [0] <= 3) {
+		if (toolsInstance.originalTools [0] - toolsInstance.numTools [0] <= 3) {
 			AchievementManager.SetAchievement(AchievementManager.ACH.ACH_DEFEAT_SECOND_BOSS_XOBJECTS);
 		}
 		if (gameManager.toolsInstance.umbrella.activeSelf == false) { //BEAT BOSS WITHOUT COLLECTING UMBRELLA

@@ -38,16 +38,16 @@ public class buttonInput : MonoBehaviour {
 	}
 
 
-	IEnumerator pressedButton(int n, KeyCode a, KeyCode b)
+	IEnumerator pressedButton(int slot, KeyCode key, KeyCode altKey)
 	{
 		disableInput = true;
 		// A tool is used only if any are left and its EventTrigger is enabled; otherwise the press
 		// does nothing.
-		if (toolsInstance.numTools [n] > 0 && toolsInstance.tools[n].GetComponent<EventTrigger>().enabled) {
-			toolsInstance.pointerDown (tools [n]);
+		if (toolsInstance.numTools [slot] > 0 && toolsInstance.tools[slot].GetComponent<EventTrigger>().enabled) {
+			toolsInstance.pointerDown (tools [slot]);
 
 			// The drag lasts while either of the slot's keys is held, advancing once per frame.
-			while (Input.GetKey (a) || Input.GetKey (b)) {
+			while (Input.GetKey (key) || Input.GetKey (altKey)) {
 				toolsInstance.Drag ();
 				yield return new WaitForEndOfFrame ();
 			}

@@ -10,7 +10,7 @@ public class crabAI : MonoBehaviour {
 	public bool dontFallOff;
 	public bool crabShouldMove;
 	public GameObject diePoof;
-	bool result = true, deadly = true;
+	bool groundAhead = true, deadly = true;
 	
 	void Awake()
 	{
@@ -22,8 +22,8 @@ public class crabAI : MonoBehaviour {
 		if (dontFallOff) 
 		{
 			// Casts 2 units down from a point one unit ahead; no hit means a ledge, so Update
-			// turns around. result stays true while dontFallOff is off.
-			result = Physics2D.Raycast (transform.position + new Vector3 (direction, 0f, 0f), - Vector2.up, 2f);
+			// turns around. groundAhead stays true while dontFallOff is off.
+			groundAhead = Physics2D.Raycast (transform.position + new Vector3 (direction, 0f, 0f), - Vector2.up, 2f);
 		}
 		
 		if (anim.GetBool ("Die")) 
@@ -33,7 +33,7 @@ public class crabAI : MonoBehaviour {
 			// keep running.
 			this.enabled = false;
 		}	
-		else if (!result && dontFallOff) 
+		else if (!groundAhead && dontFallOff) 
 		{
 			direction = -direction;
 		}
@@ -100,12 +100,12 @@ public class crabAI : MonoBehaviour {
 	{		
 		Vector3 contactPoint = collision.contacts [0].point;
 		Vector3 center = GetComponent <Collider2D> ().bounds.center;
-		Vector3 size = GetComponent <Collider2D> ().bounds.extents;
+		Vector3 extents = GetComponent <Collider2D> ().bounds.extents;
 		
 		bool right  = contactPoint.x > center.x;
 		bool left  = contactPoint.x < center.x;
 		// extents is half the height, so this needs contact a quarter of the height above center.
-		bool above  = contactPoint.y > center.y + size.y / 2;
+		bool above  = contactPoint.y > center.y + extents.y / 2;
 		
 		
 		if (right) 

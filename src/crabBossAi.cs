@@ -319,10 +319,10 @@ public class crabBossAi : MonoBehaviour {
 			yield return new WaitForEndOfFrame ();
 		}
 		AchievementManager.SetAchievement(AchievementManager.ACH.ACH_DEFEAT_FIRST_BOSS);
-		touchTools m = GameObject.FindGameObjectWithTag ("UI").GetComponent<touchTools> ();
+		touchTools toolsInstance = GameObject.FindGameObjectWithTag ("UI").GetComponent<touchTools> ();
 		// Bonus achievement only if at most 3 of tool 0 and at most 3 of tool 2 were used during
 		// the level.
-		if ((m.originalTools[0] - m.numTools [0] <= 3) && (m.originalTools[2] - m.numTools [2] <= 3)) {
+		if ((toolsInstance.originalTools[0] - toolsInstance.numTools [0] <= 3) && (toolsInstance.originalTools[2] - toolsInstance.numTools [2] <= 3)) {
 			AchievementManager.SetAchievement (AchievementManager.ACH.ACH_DEFEAT_FIRST_BOSS_XOBJECTS);
 		}
 		Instantiate (gem, transform.position, Quaternion.identity);

@@ -344,16 +344,16 @@ public class gameManager : MonoBehaviour
             collectedGems[levelIndex] = true;
         }
 
-        bool boolo = true;
+        bool allPerfect = true;
 
         // Every one of the 30 levels has to be perfect, including those with no stars yet, before
         // the achievement is set.
         for (int i = 0; i < perfect.Length; i++)
         {
-            boolo = boolo && perfect[i];
+            allPerfect = allPerfect && perfect[i];
         }
 
-        if (boolo)
+        if (allPerfect)
         {
             AchievementManager.SetAchievement(AchievementManager.ACH.ACH_OBTAIN_3_STARS_EVERY_LEVEL);
         }

@@ -28,9 +28,9 @@ public class levelButton : MonoBehaviour
 		// Only contacts on the upper part of the plate count. The threshold is two-thirds of the
 		// half-height above the center, so a half-height of 0.3 gives center + 0.2, and side bumps
 		// don't press it.
-		bool bottomOfBounds = point.y > center.y + extents.y / 1.5f;
+		bool onTop = point.y > center.y + extents.y / 1.5f;
 
-		if(bottomOfBounds)
+		if(onTop)
 		{
 			if(collision.gameObject.tag == "Player" && !pressed)
 			{

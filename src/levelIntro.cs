@@ -14,7 +14,7 @@ public class levelIntro : MonoBehaviour
     public Text textBox;
     private string[] boardText;
     private int index;
-    private bool active = true;
+    private bool typing = true;
     /// <summary>
     /// Multiplier on frame time between characters; 0 makes the remaining text appear at once.
     /// </summary>
@@ -32,7 +32,7 @@ public class levelIntro : MonoBehaviour
 
     public static void displayIntro()
     {
-        instance.active = true;
+        instance.typing = true;
         instance.speed = 3;
         instance.StartCoroutine(instance.fadeIn());
     }
@@ -65,7 +65,7 @@ public class levelIntro : MonoBehaviour
         }
         // Marks typing finished; close handlers skip to the end while this is true and dismiss
         // after it is cleared.
-        active = false;
+        typing = false;
     }
 
     static string[] getText()
@@ -118,7 +118,7 @@ public class levelIntro : MonoBehaviour
     {
         // The first close while typing only speeds it up; a second close after typing moves on or
         // hides the box.
-        if (!instance.active)
+        if (!instance.typing)
         {
             if(setNext())
                 displayIntro();
@@ -139,7 +139,7 @@ public class levelIntro : MonoBehaviour
     /// </summary>
     public void crabCloseText()
     {
-        if (!instance.active)
+        if (!instance.typing)
         {
             crabBossAi.instance.displayingIntro = false;
             instance.intro.SetActive(false);
@@ -152,7 +152,7 @@ public class levelIntro : MonoBehaviour
 
     public void birdCloseText()
     {
-        if (!instance.active)
+        if (!instance.typing)
         {
             birdBossAi.instance.displayingIntro = false;
             instance.intro.SetActive(false);
@@ -164,7 +164,7 @@ public class levelIntro : MonoBehaviour
     }
     public void dragonCloseText()
     {
-        if (!instance.active)
+        if (!instance.typing)
         {
             if (setNext())
                 displayIntro();

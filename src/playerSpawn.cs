@@ -7,7 +7,7 @@ public class playerSpawn : MonoBehaviour {
     public GameObject Player;
     public Material litMaterial;
     public bool bossBattle;
-    private GameObject reference;
+    private GameObject spawnedPlayer;
     public bool displayingIntro;
 
     void Awake()
@@ -44,19 +44,19 @@ public class playerSpawn : MonoBehaviour {
 
         // The player is created only after the storyboards are gone, the fade is over and any
         // intro has finished.
-        reference = Instantiate(Player, transform.position, Quaternion.identity);
+        spawnedPlayer = Instantiate(Player, transform.position, Quaternion.identity);
 
         if (sceneManager.darkLevel)
         {
             // In a dark level, every sprite under the player, children included, is given the lit
             // material.
-            SpriteRenderer[] renderers = reference.GetComponentsInChildren<SpriteRenderer>();
+            SpriteRenderer[] renderers = spawnedPlayer.GetComponentsInChildren<SpriteRenderer>();
             foreach (SpriteRenderer spriteRenderer in renderers)
             {
                 spriteRenderer.material = litMaterial;
             }
         }
 
-        gameManager.levelStart(bossBattle, reference);
+        gameManager.levelStart(bossBattle, spawnedPlayer);
     }
 }

@@ -24,16 +24,16 @@ public class selectorTools : MonoBehaviour
         if (selectionBox == null && selector != null)
             selectionBox = selector.GetComponent<RectTransform>();
 
-        GameObject currentController = EventSystem.current.currentSelectedGameObject;
+        GameObject selected = EventSystem.current.currentSelectedGameObject;
 
         // Skipped while quitting and when nothing is selected, so the box keeps its last place.
-        if (!gameManager.applicationExiting && selector != null && currentController != null)
+        if (!gameManager.applicationExiting && selector != null && selected != null)
         {
             // Copies the target's size and scale so the highlight matches the selected button.
-            selectionBox.sizeDelta = currentController.GetComponent<RectTransform>().sizeDelta;
-            selectionBox.localScale = currentController.GetComponent<RectTransform>().localScale;
+            selectionBox.sizeDelta = selected.GetComponent<RectTransform>().sizeDelta;
+            selectionBox.localScale = selected.GetComponent<RectTransform>().localScale;
 
-            selector.transform.position = currentController.transform.position;
+            selector.transform.position = selected.transform.position;
         }
     }
 

@@ -487,25 +487,24 @@ public void pointerDown(GameObject tool)
     /// </summary>
     public static void destroyTool()
     {
-        touchTools tool = GameObject.FindGameObjectWithTag("UI").GetComponent<touchTools>();
-        tool.overlay.SetActive(false);
-        if (tool.currentTool != null)
+        touchTools toolsInstance = GameObject.FindGameObjectWithTag("UI").GetComponent<touchTools>();
+        toolsInstance.overlay.SetActive(false);
+        if (toolsInstance.currentTool != null)
         {
-            Destroy(tool.currentTool);
+            Destroy(toolsInstance.currentTool);
         }
     }
 
     private void dimTools(bool dim)
     {
-        touchTools tool = this;
-        for (int i = 0; i < tool.tools.Length; i++)
+        for (int i = 0; i < tools.Length; i++)
         {
             if (dim)
             {
-                tool.tools[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.5f);
+                tools[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.5f);
             }else if (numTools[i] > 0 )
             {
-                tool.tools[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+                tools[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
             }
         }
     }
@@ -516,20 +515,20 @@ public void pointerDown(GameObject tool)
     /// </summary>
     public static void enableTools(bool enabled)
     {
-        touchTools tool = GameObject.FindGameObjectWithTag("UI").GetComponent<touchTools>();
-        for (int i = 0; i < tool.tools.Length; i++)
+        touchTools toolsInstance = GameObject.FindGameObjectWithTag("UI").GetComponent<touchTools>();
+        for (int i = 0; i < toolsInstance.tools.Length; i++)
         {
-            if (tool.tools[i].GetComponent<UnityEngine.EventSystems.EventTrigger>() != null && tool.numTools[i] > 0)
+            if (toolsInstance.tools[i].GetComponent<UnityEngine.EventSystems.EventTrigger>() != null && toolsInstance.numTools[i] > 0)
             {
-                tool.tools[i].GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled = enabled;
+                toolsInstance.tools[i].GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled = enabled;
             }
-            if (enabled && tool.numTools[i] > 0)
+            if (enabled && toolsInstance.numTools[i] > 0)
             {
-                tool.tools[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 1);
+                toolsInstance.tools[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 1);
             }
             else
             {
-                tool.tools[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.5f);
+                toolsInstance.tools[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.5f);
             }
         }
 
@@ -537,15 +536,15 @@ public void pointerDown(GameObject tool)
 
     public static void checkInventory()
     {
-        touchTools tool = GameObject.FindGameObjectWithTag("UI").GetComponent<touchTools>();
-        for (int i = 0; i < tool.tools.Length; i++)
+        touchTools toolsInstance = GameObject.FindGameObjectWithTag("UI").GetComponent<touchTools>();
+        for (int i = 0; i < toolsInstance.tools.Length; i++)
         {
-            if (tool.numTools[i] < 1)
+            if (toolsInstance.numTools[i] < 1)
             {
                 // Unlike pointerUp, this does not null-check the EventTrigger, so every slot needs
                 // one.
-                tool.tools[i].GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled = false;
-                tool.tools[i].GetComponent<Image>().color = new Color(1, 1, 1, 0.5f);
+                toolsInstance.tools[i].GetComponent<UnityEngine.EventSystems.EventTrigger>().enabled = false;
+                toolsInstance.tools[i].GetComponent<Image>().color = new Color(1, 1, 1, 0.5f);
             }
         }
     }
