@@ -142,9 +142,8 @@ public class AchievementManager : MonoBehaviour
         //Load up progress for some achievements
         int orbs = 0;
         int allstars = 0;
-        int i = 0;
         // collectedGems is indexed with perfect.Length, so it must be at least as long as perfect.
-        for (i = 0; i < gameManager.perfect.Length; i++)
+        for (int i = 0; i < gameManager.perfect.Length; i++)
         {
             if (gameManager.collectedGems[i]) orbs++;
             if (gameManager.perfect[i]) allstars++;

@@ -29,7 +29,7 @@ public class bird2AI : MonoBehaviour
     {
         player = GameObject.FindGameObjectWithTag("Player").transform;
 
-        playerX = player.transform.position.x;
+        playerX = player.position.x;
         enemyX = transform.position.x;
 
         distance = playerX - enemyX;
@@ -58,7 +58,7 @@ public class bird2AI : MonoBehaviour
                 startPos = transform.position;
                 endPos = new Vector3(startPos.x + (direction * 10), startPos.y, startPos.z);
                 // Aiming the curve 2 units below the player pulls the swoop down through them.
-                controlPoint = player.transform.position + new Vector3(0, -2, 0);
+                controlPoint = player.position + new Vector3(0, -2, 0);
             }
 
             // t runs from 0 toward 1 over the 1.5 s swoop.

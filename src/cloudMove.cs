@@ -30,7 +30,7 @@ public class cloudMove : MonoBehaviour
             for (int i = 0; i < cloud.Length; i++)
             {
                 // Wrapping keeps each cloud's y but resets z to 0.
-                if (cloud[i].transform.position.x < endZone.transform.position.x)
+                if (cloud[i].transform.position.x < endZone.position.x)
                 {
                     cloud[i].transform.position = new Vector3(startZone.position.x, cloud[i].transform.position.y, 0);
                 }

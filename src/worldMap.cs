@@ -278,7 +278,7 @@ public class worldMap : MonoBehaviour {
             {
                 while (GetComponent<ScrollRect>().verticalNormalizedPosition < 1f)
                 {
-                    GetComponent<ScrollRect>().verticalNormalizedPosition += 5e-2f;
+                    GetComponent<ScrollRect>().verticalNormalizedPosition += 0.05f;
                     yield return new WaitForEndOfFrame();
                 }
                 GetComponent<ScrollRect>().verticalNormalizedPosition = 1f;
@@ -287,7 +287,7 @@ public class worldMap : MonoBehaviour {
             {
                 while (GetComponent<ScrollRect>().verticalNormalizedPosition > 0)
                 {
-                    GetComponent<ScrollRect>().verticalNormalizedPosition -= 5e-2f;
+                    GetComponent<ScrollRect>().verticalNormalizedPosition -= 0.05f;
                     yield return new WaitForEndOfFrame();
                 }
                 GetComponent<ScrollRect>().verticalNormalizedPosition = 0;
@@ -607,8 +607,7 @@ public class worldMap : MonoBehaviour {
             if (previousLevelCleared)
             {
                 GameObject star = getLevelChild(i, "Complete");
-                GameObject lockCheck = null;
-                lockCheck = getLevelChild(i, "Lock");
+                GameObject lockCheck = getLevelChild(i, "Lock");
                     if (gameManager.completedLevels[i])
                     {
                         star.SetActive(true);
@@ -761,7 +760,7 @@ public class worldMap : MonoBehaviour {
                 {
                     if (levels[index].transform.childCount > 3)
                     {
-                        return levels[index].transform.GetChild(3).transform.GetChild(0).gameObject;
+                        return levels[index].transform.GetChild(3).GetChild(0).gameObject;
                     }
                     break;
                 }
