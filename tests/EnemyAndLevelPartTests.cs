@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using A = AchievementManager.ACH;
 
-public class JobsDTests : GameTest
+public class EnemyAndLevelPartTests : GameTest
 {
     static GameObject Box(string tag, float x, float y, float w = 1, float h = 1, params Type[] t)
     {
@@ -38,7 +38,7 @@ public class JobsDTests : GameTest
     static void Right() { new GameObject("b", typeof(mobileInput)).GetComponent<mobileInput>().ButtonRight(); }
 
     [Fact]
-    public void D1_CrabWalksTurnsAtAWallAndKillsThePlayer()
+    public void CrabWalksTurnsAtAWallAndKillsThePlayer()
     {
         playerControl p = Play("1-2", () => { Enemy<crabAI>(4, 0.5f).crabShouldMove = true; Box("Untagged", 7, 2, 1, 3); });
         Assert.True(Host.RunUntil(() => p.playerInvincible, 5));
@@ -46,7 +46,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D1_SwordHitShrinksACrabAwayAndCountsKills()
+    public void SwordHitShrinksACrabAwayAndCountsKills()
     {
         crabAI crab = null;
         Play("1-2", () => { Scenes.Item("Sword", 0, 0.5f); crab = Enemy<crabAI>(1.9f, 0.5f); });
@@ -63,7 +63,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D1_OnlyADontFallOffCrabTurnsAtLedges()
+    public void OnlyADontFallOffCrabTurnsAtLedges()
     {
         Box("Untagged", 0, 0, 4, 1);
         Box("Untagged", 20, 0, 4, 1);
@@ -75,7 +75,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D1D2_StonesFlattenCrabsAndKillBirdsOnlyFromAbove()
+    public void StonesFlattenCrabsAndKillBirdsOnlyFromAbove()
     {
         crabAI crab = Enemy<crabAI>(0, 0.5f), crab2 = Enemy<crabAI>(10, 0.5f);
         birdAI bird = Enemy<birdAI>(20, 5), bird2 = Enemy<birdAI>(40, 5);
@@ -91,7 +91,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D2_SwoopingBirdTurnsOnAHitAndDivesAtANearPlayer()
+    public void SwoopingBirdTurnsOnAHitAndDivesAtANearPlayer()
     {
         playerControl p = Play("2-1");
         Animator right = Enemy<bird2AI>(10, 9).GetComponent<Animator>();
@@ -104,7 +104,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D2_ASwoopEndsTenAheadAndTheNextWaitsTwoSeconds()
+    public void ASwoopEndsTenAheadAndTheNextWaitsTwoSeconds()
     {
         playerControl p = Play("2-1");
         p.playerInvincible = true;
@@ -120,7 +120,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D2_BirdTurnsOnAHitAndASwordedBirdShrinksAwayHarmless()
+    public void BirdTurnsOnAHitAndASwordedBirdShrinksAwayHarmless()
     {
         playerControl p = Play("2-1", () => Scenes.Item("Sword", 0, 0.5f));
         Box("Untagged", 8.9f, 0.5f);
@@ -143,7 +143,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D3_PlateSinksUnderThePlayerAndTogglesOnPressAndRelease()
+    public void PlateSinksUnderThePlayerAndTogglesOnPressAndRelease()
     {
         GameObject gate = null, plate = null;
         playerControl p = Play("B-4", () => { gate = Box("Untagged", 6, 1); plate = Plate(3, gate); });
@@ -164,16 +164,16 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D3_PlatesDoEachLevelsActionAndAStoneHoldsThemUntilGone()
+    public void PlatesDoEachLevelsActionAndAStoneHoldsThemUntilGone()
     {
         string[] levels = { "B-3", "B-5", "B-6" }, pressed = { "TFFT", "TTTF", "TTTF" }, released = { "TFFT", "TTTF", "FFFT" };
         for (int i = 0; i < 3; i++)
         {
             sceneManager.curLevelName = levels[i];
-            GameObject[] o = { new GameObject("a"), new GameObject("b"), new GameObject("c"), new GameObject("d") };
-            for (int j = 0; j < 3; j++) o[j].SetActive(false);
-            Func<string> state = () => string.Concat(Array.ConvertAll(o, g => g.activeSelf ? "T" : "F"));
-            Plate(10 * i, o);
+            GameObject[] targets = { new GameObject("a"), new GameObject("b"), new GameObject("c"), new GameObject("d") };
+            for (int j = 0; j < 3; j++) targets[j].SetActive(false);
+            Func<string> state = () => string.Concat(Array.ConvertAll(targets, g => g.activeSelf ? "T" : "F"));
+            Plate(10 * i, targets);
             Body("Player", 10 * i - 0.8f, 0.5f);
             GameObject stone = Body("Stone", 10 * i, 1.2f);
             Host.Run(0.6f);
@@ -185,7 +185,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D4_LavaPlumeRisesHoldsFallsAndAPlatformStopsItsRise()
+    public void LavaPlumeRisesHoldsFallsAndAPlatformStopsItsRise()
     {
         Func<float, lavaPlume> plume = x =>
         {
@@ -213,7 +213,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D5_GustPushesThePlayerOnlyOnceItHoldsTheUmbrella()
+    public void GustPushesThePlayerOnlyOnceItHoldsTheUmbrella()
     {
         playerControl p = Play("2-1", () => { Trigger(5, 5, 8, 10, typeof(windGust)); Scenes.Item("Umbrella", 6, 0.5f); });
         Right();
@@ -224,7 +224,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D6_SecretAreaAndDroppingAToolOutOfTheLevelGiveTheirAchievements()
+    public void SecretAreaAndDroppingAToolOutOfTheLevelGiveTheirAchievements()
     {
         Play("1-1", () => { Trigger(3, 1, 1, 2, typeof(playerContact)); Trigger(20, -20, 120, 2, typeof(outOfBounds)); });
         GameObject stone = Body("Stone", 10, 5, -30);
@@ -235,7 +235,7 @@ public class JobsDTests : GameTest
     }
 
     [Fact]
-    public void D6_ContactsCountersAndOutOfBoundsFollowTheirRules()
+    public void ContactsCountersAndOutOfBoundsFollowTheirRules()
     {
         Boot();
         A[] got = { A.ACH_FIND_SECRET_AREA, A.ACH_TOUCH_FLAG, A.ACH_3_5_STAND_BETWEEN_CRABS, A.ACH_1_5_DEFEAT_0_CRABS, A.ACH_DROP_1_OBJECT };

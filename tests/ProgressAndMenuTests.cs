@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobsATests : GameTest
+public class ProgressAndMenuTests : GameTest
 {
     static string Scene => SceneManager.GetActiveScene().name;
 
@@ -35,7 +35,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A1_SplashStartsTheManagersAndFadesIntoTitle()
+    public void SplashStartsTheManagersAndFadesIntoTitle()
     {
         gameManager manager = null;
         Host.Scenes["Splash"] = () => manager = Scenes.Splash();
@@ -66,7 +66,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A2_FinishingSavesWhatTheNextStartLoadsAndEraseClearsIt()
+    public void FinishingSavesWhatTheNextStartLoadsAndEraseClearsIt()
     {
         Boot();
         gameManager.currentmapFrags = 3;
@@ -98,7 +98,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A2_ASaveHoldingAnotherTypeIsRefused()
+    public void ASaveHoldingAnotherTypeIsRefused()
     {
         using (FileStream file = File.Create(saveFolder + "/dd.dat"))
         {
@@ -112,7 +112,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A3_TheMapShowsProgressAndPlaysTheSelectedLevel()
+    public void TheMapShowsProgressAndPlaysTheSelectedLevel()
     {
         Boot();
         gameManager.completedLevels[0] = true;
@@ -144,7 +144,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A3_LocksOpenByPiecesOrbsAndClearedLevels()
+    public void LocksOpenByPiecesOrbsAndClearedLevels()
     {
         Boot();
         for (int i = 0; i < 8; i++) gameManager.completedLevels[i] = true;
@@ -178,7 +178,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A4_BonusButtonsOpenByOrbs()
+    public void BonusButtonsOpenByOrbs()
     {
         Boot();
         for (int i = 0; i < 5; i++) gameManager.collectedGems[i] = true;
@@ -197,7 +197,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A5_CreditsPlayTheirMusicScrollAndEndOnATouch()
+    public void CreditsPlayTheirMusicScrollAndEndOnATouch()
     {
         Boot();
         credits c = new GameObject("Credits", typeof(credits)).GetComponent<credits>();
@@ -226,7 +226,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A6_AJoystickTurnsOnControllerMode()
+    public void AJoystickTurnsOnControllerMode()
     {
         Input.SetJoysticks("pad");
         Boot();
@@ -268,7 +268,7 @@ public class JobsATests : GameTest
     }
 
     [Fact]
-    public void A7_MusicAndEffectsFollowTheirSwitches()
+    public void MusicAndEffectsFollowTheirSwitches()
     {
         Boot();
         Host.Step();

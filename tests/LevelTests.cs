@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobsBTests : GameTest
+public class LevelTests : GameTest
 {
     static playerControl Pass()
     {
@@ -42,7 +42,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B1_PlayerSpawnsOnceTheSceneIsShownWithTheLevelsTools()
+    public void PlayerSpawnsOnceTheSceneIsShownWithTheLevelsTools()
     {
         Boot();
         Host.Scenes["3-5"] = () => Scenes.Level();
@@ -67,7 +67,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B2_ButtonsMoveAndJumpAndAGustHoldsGrounded()
+    public void ButtonsMoveAndJumpAndAGustHoldsGrounded()
     {
         playerControl p = Play("1-2", () => Zone<aboveGust>(-4, 0.5f, 2, 2));
         Rigidbody2D body = p.GetComponent<Rigidbody2D>();
@@ -111,7 +111,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B3_CameraFollowsInsideTheBoundsAndNextAreaSwapsThem()
+    public void CameraFollowsInsideTheBoundsAndNextAreaSwapsThem()
     {
         GameObject next = null;
         nextArea area = null;
@@ -160,7 +160,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B4_ItemsEquipLightTheirIconsAndTheFifthOrbGivesItsAchievement()
+    public void ItemsEquipLightTheirIconsAndTheFifthOrbGivesItsAchievement()
     {
         playerControl p = Play("1-2", () =>
         {
@@ -181,7 +181,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B5_EquipmentButtonsToggleWithTheIconsAlpha()
+    public void EquipmentButtonsToggleWithTheIconsAlpha()
     {
         playerControl p = Play("1-2");
         touchTools t = gameManager.toolsInstance;
@@ -198,7 +198,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B6_SwipeAndAttackButtonSwingTheSword()
+    public void SwipeAndAttackButtonSwingTheSword()
     {
         GameObject crab = null;
         playerControl p = Play("1-2", () =>
@@ -235,7 +235,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B7_TutorialAndItemTipsStopTimeUntilResumed()
+    public void TutorialAndItemTipsStopTimeUntilResumed()
     {
         helpManager h = null;
         playerControl p = Play("1-1", () =>
@@ -283,7 +283,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B8_IntroTypesTheTextThenClosesAndTheLevelGoesOn()
+    public void IntroTypesTheTextThenClosesAndTheLevelGoesOn()
     {
         levelIntro li = null;
         Play("1-7", () => li = Intro());
@@ -304,7 +304,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B9_DeathRestartsTheLevelThreeSecondsLaterWithoutTheIntro()
+    public void DeathRestartsTheLevelThreeSecondsLaterWithoutTheIntro()
     {
         Play("1-7", () => { Intro(); Zone<lavaCollider>(3, 0.5f); Zone<outOfBounds>(0, -20, 200, 2); });
         playerControl p = Pass();
@@ -329,11 +329,11 @@ public class JobsBTests : GameTest
     public void DeathNeedsAVulnerablePlayerAndAStoneFromAboveAndOtherThingsAreRemoved()
     {
         playerControl p = Play("1-2", () => { Zone<lavaCollider>(5, 0.5f); Zone<outOfBounds>(0, -20, 200, 2); });
-        GameObject a = Body(5, 0.5f), b = Body(0, -20);
+        GameObject inLava = Body(5, 0.5f), belowLevel = Body(0, -20);
         p.playerInvincible = true;
         p.transform.position = At(5, 0.5f);
         Host.Step();
-        Assert.True(a == null && b == null && !p.anim.GetBool("Die"));
+        Assert.True(inLava == null && belowLevel == null && !p.anim.GetBool("Die"));
         p.playerInvincible = false;
         p.transform.position = At(0, 0.5f);
         foreach (GameObject g in new[] { Body(2, 0.5f, -5), Body(0, 4, 0, -5) })
@@ -348,7 +348,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B10_FinishTalliesKeepsTheBestAndShowsTheFreePanelAfter1_8()
+    public void FinishTalliesKeepsTheBestAndShowsTheFreePanelAfter1_8()
     {
         Play("1-8", () => { if (!sceneManager.levelRestarted) Scenes.Item("Gem", 2, 0.5f); Scenes.Finish(4, 1); });
         for (int i = 0; i < 30; i++) gameManager.perfect[i] = i != 7;
@@ -394,7 +394,7 @@ public class JobsBTests : GameTest
     }
 
     [Fact]
-    public void B11_TheRealFinishAppearsOnlyOnceEveryCrabIsGone()
+    public void TheRealFinishAppearsOnlyOnceEveryCrabIsGone()
     {
         killToFinish k = null;
         GameObject crab = null;

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobsFTests : GameTest
+public class SceneryAndDebugTests : GameTest
 {
     static GameObject Go(Vector3 p, params Type[] t)
     {
@@ -14,24 +14,24 @@ public class JobsFTests : GameTest
         return g;
     }
 
-    static T C<T>(float x = 0, float y = 0, float z = 0) where T : Component { return Go(new Vector3(x, y, z), typeof(T)).GetComponent<T>(); }
+    static T New<T>(float x = 0, float y = 0, float z = 0) where T : Component { return Go(new Vector3(x, y, z), typeof(T)).GetComponent<T>(); }
 
     [Fact]
     public void SceneryMovesShrinksAwayAndRemovesItself()
     {
-        Transform cam = C<Camera>(0, 0, -10).transform, near = C<Transform>(0, 0, -2), far = C<Transform>(0, 0, 10);
+        Transform cam = New<Camera>(0, 0, -10).transform, near = New<Transform>(0, 0, -2), far = New<Transform>(0, 0, 10);
         cam.tag = "MainCamera";
-        C<Parallaxing>().backgrounds = new[] { near, far };
+        New<Parallaxing>().backgrounds = new[] { near, far };
         cloudsRoll roll = Go(new Vector3(.75f, 0), typeof(BoxCollider2D), typeof(cloudsRoll)).GetComponent<cloudsRoll>();
-        roll.leftBound = C<BoxCollider2D>();
-        cloudMove move = C<cloudMove>();
-        Transform cloud = C<Rigidbody2D>(0, 2, -1).transform, bob = C<objectFloat>(0, 3).transform;
+        roll.leftBound = New<BoxCollider2D>();
+        cloudMove move = New<cloudMove>();
+        Transform cloud = New<Rigidbody2D>(0, 2, -1).transform, bob = New<objectFloat>(0, 3).transform;
         move.cloud = new[] { cloud.gameObject };
-        move.endZone = C<Transform>(-1);
-        move.startZone = C<Transform>(5, 9);
-        GemSimpleRotate gem = C<GemSimpleRotate>();
+        move.endZone = New<Transform>(-1);
+        move.startZone = New<Transform>(5, 9);
+        GemSimpleRotate gem = New<GemSimpleRotate>();
         gem.gemRotationSpeed = 90;
-        ParticleSystem fx = C<ParticleSystem>();
+        ParticleSystem fx = New<ParticleSystem>();
         fx.lifetime = 1.5f;
         fx.gameObject.AddComponent<destoryParticles>();
         Image img = Go(Vector3.zero, typeof(Image), typeof(alphaButton)).GetComponent<Image>();
@@ -51,7 +51,7 @@ public class JobsFTests : GameTest
         Assert.Equal(3, bob.position.y);
         Assert.False(fx);
 
-        Transform rub = C<rubble>().transform;
+        Transform rub = New<rubble>().transform;
         Assert.True(Host.RunUntil(() => rub.localScale.x < 1, 3, .25f));
         Assert.True(rub && rub.localScale.x == .5f);
         Host.Run(.75f, .25f);
@@ -63,23 +63,23 @@ public class JobsFTests : GameTest
     {
         Boot();
         levelTest label = null;
-        Host.Scenes["1-3"] = () => { label = C<levelTest>(); label.levelName = C<Text>(); label.levelIndex = C<Text>(); };
+        Host.Scenes["1-3"] = () => { label = New<levelTest>(); label.levelName = New<Text>(); label.levelIndex = New<Text>(); };
         sceneManager.playLevel("1-3");
         Host.Step();
         Host.Step();
         Assert.Equal(" Name: 1-3", label.levelName.text);
         Assert.Equal(" Index: 2", label.levelIndex.text);
 
-        test t = C<test>();
-        Light l = t.testLight = C<Light>(1, 2, -3);
+        test t = New<test>();
+        Light l = t.testLight = New<Light>(1, 2, -3);
         t.lightObject = l.gameObject;
-        Slider S() { Slider s = C<Slider>(); s.minValue = -50; s.maxValue = 100; return s; }
-        t.rangeSlider = S(); t.spotSlider = S(); t.zSlider = S(); t.iSlider = S();
-        t.rangeValue = C<Text>(); t.spotValue = C<Text>(); t.currentMat = C<Text>(); t.zvalue = C<Text>(); t.intensity = C<Text>();
-        t.spot = C<Button>(); t.point = C<Button>();
-        t.background = C<SpriteRenderer>();
+        Slider NewSlider() { Slider s = New<Slider>(); s.minValue = -50; s.maxValue = 100; return s; }
+        t.rangeSlider = NewSlider(); t.spotSlider = NewSlider(); t.zSlider = NewSlider(); t.iSlider = NewSlider();
+        t.rangeValue = New<Text>(); t.spotValue = New<Text>(); t.currentMat = New<Text>(); t.zvalue = New<Text>(); t.intensity = New<Text>();
+        t.spot = New<Button>(); t.point = New<Button>();
+        t.background = New<SpriteRenderer>();
         t.Mats = new[] { t.background.material = new Material("A"), new Material("B") };
-        C<checkDestroy>();
+        New<checkDestroy>();
         Host.Step();
         Assert.Equal(new[] { "Range: 10", "Angle: 30", "A", "Z-Value: -3", "Int: 1" }, new[] { t.rangeValue.text, t.spotValue.text, t.currentMat.text, t.zvalue.text, t.intensity.text });
         Assert.True(t.spot.interactable && !t.point.interactable);
@@ -97,12 +97,12 @@ public class JobsFTests : GameTest
         Assert.Equal(new Vector3(1, 2, 5), l.transform.position);
         Assert.True(t.point.interactable && !t.spot.interactable);
 
-        TextWriter o = Console.Out;
+        TextWriter consoleOut = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
-        C<LoadSceneOnClick>().LoadSceneDemo2();
+        New<LoadSceneOnClick>().LoadSceneDemo2();
         Host.Step();
-        Console.SetOut(o);
+        Console.SetOut(consoleOut);
         Assert.Equal("SparklesDemo2", SceneManager.GetActiveScene().name);
         Assert.Contains("checkDestroy.OnDestroy", log.ToString());
         Assert.Contains("LoadScene", log.ToString());

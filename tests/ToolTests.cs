@@ -1,17 +1,16 @@
 using System.Linq;
-using Steamworks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobsCTests : GameTest
+public class ToolTests : GameTest
 {
     readonly GameObject[] tool;
     readonly GameObject boom;
     readonly AudioClip drop = new AudioClip("drop"), jump = new AudioClip("jump");
 
-    public JobsCTests()
+    public ToolTests()
     {
         GameObject broken = Host.Prefab(new GameObject("broken"));
         boom = new GameObject("boom", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(PointEffector2D), typeof(Explosion));
@@ -81,29 +80,29 @@ public class JobsCTests : GameTest
     static int Played(AudioClip c) => soundManager.instance.effectsSource.played.Count(p => p == c);
 
     [Fact]
-    public void C1_DragPlacesAClearToolAndDiscardsARedOne()
+    public void DragPlacesAClearToolAndDiscardsARedOne()
     {
         touchTools t = Tools("1-1");
         gameManager.mobile = true;
         At(0, 0.5f);
         t.pointerDown(tool[0]);
-        GameObject c = Last("Platform");
+        GameObject platform = Last("Platform");
         Assert.Equal(0, Time.timeScale);
         Assert.True(t.overlay.activeSelf);
-        Vector3 S() => Camera.main.WorldToScreenPoint(c.transform.position);
-        Assert.Equal(Input.touches[0].position.x, S().x, 2);
-        Assert.Equal(240, S().y, 2);
+        Vector3 ScreenPoint() => Camera.main.WorldToScreenPoint(platform.transform.position);
+        Assert.Equal(Input.touches[0].position.x, ScreenPoint().x, 2);
+        Assert.Equal(240, ScreenPoint().y, 2);
         t.Drag();
-        Assert.Equal(Color.red, c.GetComponent<SpriteRenderer>().color);
+        Assert.Equal(Color.red, platform.GetComponent<SpriteRenderer>().color);
         Input.SetTouches(new Touch { position = new Vector2(900, 50) });
         t.Drag();
-        Assert.Equal(new Vector2(900, 240), (Vector2)S());
+        Assert.Equal(new Vector2(900, 240), (Vector2)ScreenPoint());
         At(4, 2);
         t.Drag();
-        Assert.Equal(Color.white, c.GetComponent<SpriteRenderer>().color);
+        Assert.Equal(Color.white, platform.GetComponent<SpriteRenderer>().color);
         t.pointerUp();
         Host.Step();
-        Assert.Equal(new Vector2(4, 2), (Vector2)c.transform.position);
+        Assert.Equal(new Vector2(4, 2), (Vector2)platform.transform.position);
         Assert.Equal("1", t.numText[0].text);
         Assert.Equal(1, Time.timeScale);
         Assert.False(t.overlay.activeSelf);
@@ -118,7 +117,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C1_SoldOutToolsLockAPanelCancelsTheDragAndStockIsPerLevel()
+    public void SoldOutToolsLockAPanelCancelsTheDragAndStockIsPerLevel()
     {
         touchTools t = Tools("1-1");
         Assert.Equal(new[] { 2, 2, 0, 0, 0 }, t.numTools);
@@ -145,7 +144,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C2_AKeyPicksAToolAndDragsItWhileHeld()
+    public void AKeyPicksAToolAndDragsItWhileHeld()
     {
         touchTools t = Tools("1-1");
         t.gameObject.AddComponent<buttonInput>().tools = tool;
@@ -163,7 +162,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C2_KeysSkipEmptyAndLockedTools()
+    public void KeysSkipEmptyAndLockedTools()
     {
         touchTools t = Tools("1-1");
         t.gameObject.AddComponent<buttonInput>().tools = tool;
@@ -190,7 +189,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C3_GamepadCyclesAndDragsTheShownTool()
+    public void GamepadCyclesAndDragsTheShownTool()
     {
         void Drag(string tag)
         {
@@ -223,7 +222,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C3_ASingleToolStaysShown()
+    public void ASingleToolStaysShown()
     {
         controllerTools c = Pad(Tools("2-8"), 1);
         Press("ToolRight");
@@ -232,7 +231,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C4_APlacedCandleLightsAndAnExplosionRemovesIt()
+    public void APlacedCandleLightsAndAnExplosionRemovesIt()
     {
         touchTools t = Tools("3-2");
         GameObject c = Drop(t, 3, 4, 2);
@@ -251,7 +250,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C5_PlacedDynamiteBlowsUpWhatIsNear()
+    public void PlacedDynamiteBlowsUpWhatIsNear()
     {
         touchTools t = Tools("2-3");
         GameObject p = Put(0, 11.6f, 2), s = Put(2, 10, 3.6f), b = Put(1, 8.4f, 2), d = Put(4, 12, 0.5f);
@@ -275,7 +274,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C5_HeldDynamiteWaitsTheTwentiethBreakGivesTheAchievementAndTheBlastKills()
+    public void HeldDynamiteWaitsTheTwentiethBreakGivesTheAchievementAndTheBlastKills()
     {
         touchTools t = Tools("2-3");
         gameManager.destroyedObjects = 19;
@@ -287,8 +286,7 @@ public class JobsCTests : GameTest
         t.pointerUp();
         Host.Run(3.1f);
         Assert.Equal(20, gameManager.destroyedObjects);
-        SteamUserStats.GetAchievement("ACH_DESTROY_20_OBJECTS", out bool a);
-        Assert.True(a);
+        Assert.True(Achieved("ACH_DESTROY_20_OBJECTS"));
         Object.Instantiate(boom, gameManager.playerInstance.transform.position, Quaternion.identity);
         Host.Step();
         Host.Step();
@@ -296,7 +294,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C6_AStoneDroppedOnThePlayerKillsIt()
+    public void AStoneDroppedOnThePlayerKillsIt()
     {
         touchTools t = Tools("1-3");
         GameObject s = Drop(t, 2, 0, 2);
@@ -309,7 +307,7 @@ public class JobsCTests : GameTest
     }
 
     [Fact]
-    public void C6_StonesKillFromAboveBreakOnFirstHitRaiseDustAndSoundOnce()
+    public void StonesKillFromAboveBreakOnFirstHitRaiseDustAndSoundOnce()
     {
         Tools("1-3");
         playerControl pl = gameManager.playerInstance;

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Scenes;
 
-public class JobsETests : GameTest
+public class BossAndAchievementTests : GameTest
 {
     levelIntro intro;
 
@@ -152,7 +152,7 @@ public class JobsETests : GameTest
     }
 
     [Fact]
-    public void E1_CrabKingFightsToItsDeathAndItsOrbEndsTheLevel()
+    public void CrabKingFightsToItsDeathAndItsOrbEndsTheLevel()
     {
         crabBossAi k = Play("1-8", Crab);
         Close(intro.crabCloseText);
@@ -190,7 +190,7 @@ public class JobsETests : GameTest
     }
 
     [Fact]
-    public void E2_BirdFightsToItsDeath()
+    public void BirdFightsToItsDeath()
     {
         birdBossAi b = Play("2-8", Bird);
         Close(intro.birdCloseText);
@@ -210,7 +210,7 @@ public class JobsETests : GameTest
     }
 
     [Fact]
-    public void E3_DragonFightsToItsDeath()
+    public void DragonFightsToItsDeath()
     {
         DragonBossAi d = Play("3-8", Dragon);
         Transform fp = d.fireParent, l = d.fireOriginLeft, r = d.fireOriginRight;
@@ -241,7 +241,7 @@ public class JobsETests : GameTest
     static readonly string[] launch = { "ACH_COLLECT_5_ORBS", "ACH_COLLECT_10_ORBS", "ACH_COLLECT_15_ORBS", "ACH_COLLECT_20_ORBS", "ACH_COLLECT_25_ORBS", "ACH_COLLECT_ALL_ORBS", "ACH_OBTAIN_3_STARS_EVERY_LEVEL", "ACH_DEFEAT_1_CRAB", "ACH_DEFEAT_15_CRABS" };
 
     [Theory, InlineData(30, 15), InlineData(29, 14)]
-    public void E4_OnLaunchTheSavedOrbsStarsAndCrabsGrantTheirs(int n, int crabs)
+    public void OnLaunchTheSavedOrbsStarsAndCrabsGrantTheirs(int n, int crabs)
     {
         playerData p = new playerData { crabCount = crabs };
         Array.Fill(p.collectedGems, true, 0, n);
@@ -253,7 +253,7 @@ public class JobsETests : GameTest
     }
 
     [Fact]
-    public void E4_AchievementsAreSentOnceTheListIsLoadedStoredAndNotSentAgainOnceComplete()
+    public void AchievementsAreSentOnceTheListIsLoadedStoredAndNotSentAgainOnceComplete()
     {
         SteamUserStats.SetAchievement("ACH_TOUCH_FLAG");
         Boot();
@@ -328,16 +328,16 @@ public class JobsETests : GameTest
         s.hinge1 = s.hinge2 = s.hinge3 = new GameObject("Hinge", typeof(Rigidbody2D), typeof(FixedJoint2D)).GetComponent<Rigidbody2D>();
         Host.Step();
         Assert.True(ball.hit && !d.anim.GetBool("Hit"));
-        GameObject[] o = { s.ballObject1, s.ballObject2, s.ballObject3 };
-        Assert.Equal(s.hinge1, o[0].transform.GetChild(0).GetComponent<DistanceJoint2D>().connectedBody);
-        foreach (GameObject g in o)
+        GameObject[] balls = { s.ballObject1, s.ballObject2, s.ballObject3 };
+        Assert.Equal(s.hinge1, balls[0].transform.GetChild(0).GetComponent<DistanceJoint2D>().connectedBody);
+        foreach (GameObject g in balls)
         {
-            Assert.True(s.ballObject1 == null || s.ballObject1 == o[0]);
+            Assert.True(s.ballObject1 == null || s.ballObject1 == balls[0]);
             g.GetComponentInChildren<spikeBall>().GetComponent<Rigidbody2D>().velocity = Vector2.down * 9000;
             Host.Run(0.1f);
             Assert.True(g == null);
         }
-        Assert.True(s.ballObject1 != null && s.ballObject1 != o[0]);
+        Assert.True(s.ballObject1 != null && s.ballObject1 != balls[0]);
         Assert.True(f.GetComponent<Rigidbody2D>().velocity == Vector2.zero);
         Assert.False(Host.RunUntil(() => f == null, 1.3f));
         Assert.True(Host.RunUntil(() => f == null, 1));
